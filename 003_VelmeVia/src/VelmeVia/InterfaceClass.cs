@@ -1,0 +1,11 @@
+namespace VelmeVia
+{
+    internal class InterfaceClass
+
+    {
+        public InterfaceClass()
+        {
+            
+        }
+    }
+}
