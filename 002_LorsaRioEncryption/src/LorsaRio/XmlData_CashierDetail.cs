@@ -1,4 +1,4 @@
-using DatabaseModel;
+using LorsaRio.DatabaseModel;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using DatabaseModel;
+using LorsaRio.DatabaseModel;
 
 namespace LorsaRio
 {
@@ -13,7 +13,7 @@ namespace LorsaRio
 
         public frmSetting_Preset(string filePath)
         {
-            _filePath = filePath + "\\Setting.ini";
+            _filePath = Path.Combine(filePath, "Setting.ini");
             InitializeDocument();
         }
         private void InitializeDocument()

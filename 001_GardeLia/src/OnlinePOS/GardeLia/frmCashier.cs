@@ -2390,7 +2390,7 @@ namespace GardeLia
 
             public frmCashier_Preset(string filePath)
             {
-                _filePath =  filePath + "\\Cashier.ini";
+                _filePath =  Path.Combine(filePath, "Cashier.ini");
                 InitializeDocument();
             }
 

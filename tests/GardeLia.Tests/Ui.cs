@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using LorsaRio;
+using LorsaRio.DatabaseModel;
+using Xunit;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GardeLia.Tests
+{
+    // Runs each screen test on one UI thread and answers the modal dialogs from a WinForms timer, in order.
+    static class Ui
+    {
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static readonly Queue<Func<Form, bool>> answers = new Queue<Func<Form, bool>>();
+        public static readonly List<string> Seen = new List<string>();
+
+        static Ui()
+        {
+            Thread thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public static void Run(Action test)
+        {
+            Exception error = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            work.Add(() =>
+            {
+                answers.Clear();
+                Seen.Clear();
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) => Tick();
+                timer.Start();
+                try { test(); }
+                catch (Exception ex) { error = ex; }
+                timer.Dispose();
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    form.Dispose();
+                done.Set();
+            });
+            done.WaitOne();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+            Assert.Empty(answers);
+        }
+
+        static void Tick()
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+            if (dialog == null || answers.Count == 0 || dialog.Tag as string == "answered")
+                return;
+            FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+            string seen = text != null ? (string)text.GetValue(dialog) : dialog.Text;
+            if (answers.Peek()(dialog))
+            {
+                answers.Dequeue();
+                dialog.Tag = "answered";
+                Seen.Add(seen);
+            }
+        }
+
+        // Answers the next dialog with the handler when it is of type T (a screen dialog), or any dialog when T is Form.
+        public static void Answer<T>(Action<T> handler) where T : Form
+        {
+            answers.Enqueue(form => { if (!(form is T)) return false; handler((T)form); return true; });
+        }
+
+        // Presses the button with this text in the next dialog (a MessageBox: "Yes", "No", "OK").
+        public static void Press(string button)
+        {
+            Answer<Form>(form => Find<Button>(form, b => b.Text.Replace("&", "") == button).PerformClick());
+        }
+
+        // Types into the next InputBox and presses OK.
+        public static void Input(string value)
+        {
+            Answer<Form>(form => { Find<TextBox>(form, t => true).Text = value; Find<Button>(form, b => b.Text == "OK").PerformClick(); });
+        }
+
+        public static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (control is T found && match(found))
+                    return found;
+                T inner = Find(control, match);
+                if (inner != null)
+                    return inner;
+            }
+            return null;
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        public static void Click(object owner, string button)
+        {
+            Field<Button>(owner, button).PerformClick();
+        }
+
+        // A fresh data folder named in Setting.ini, and the main menu started on it, as the program starts.
+        public static frmMain Start(string username = "tester", bool reset = true)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "gardelia-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            frmSetting_Preset setting = new frmSetting_Preset(AppDomain.CurrentDomain.BaseDirectory);
+            setting.Update(new DataSetting { Datapath = folder, PreviousDatapath = "Default", Currency = "R" });
+            frmMain menu = new frmMain();
+            menu.Show();
+            menu.txtUsername.Text = username;
+            menu.txtPassword.Text = "secret";
+            if (reset)
+            {
+                Press("Yes");
+                Press("OK");
+                menu.btnReset.PerformClick();
+            }
+            return menu;
+        }
+
+        public static T Open<T>(Button button) where T : Form
+        {
+            button.PerformClick();
+            return Application.OpenForms.OfType<T>().Last();
+        }
+    }
+}
