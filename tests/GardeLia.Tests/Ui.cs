@@ -21,6 +21,8 @@ namespace GardeLia.Tests
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         static readonly Queue<Func<Form, bool>> answers = new Queue<Func<Form, bool>>();
         public static readonly List<string> Seen = new List<string>();
+        static readonly System.Diagnostics.Stopwatch idle = new System.Diagnostics.Stopwatch();
+        static string stuck;
 
         static Ui()
         {
@@ -38,6 +40,8 @@ namespace GardeLia.Tests
             {
                 answers.Clear();
                 Seen.Clear();
+                stuck = null;
+                idle.Restart();
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
                 timer.Tick += (s, e) => Tick();
                 timer.Start();
@@ -51,21 +55,31 @@ namespace GardeLia.Tests
             done.WaitOne();
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
+            Assert.Null(stuck);
             Assert.Empty(answers);
         }
 
         static void Tick()
         {
             Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-            if (dialog == null || answers.Count == 0 || dialog.Tag as string == "answered")
+            if (dialog == null)
                 return;
             FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
             string seen = text != null ? (string)text.GetValue(dialog) : dialog.Text;
+            if (idle.Elapsed.TotalSeconds > 20)
+            {
+                stuck = "left open: " + seen + " after " + string.Join(" | ", Seen);
+                dialog.Close();
+                return;
+            }
+            if (answers.Count == 0 || dialog.Tag as string == "answered")
+                return;
             if (answers.Peek()(dialog))
             {
                 answers.Dequeue();
                 dialog.Tag = "answered";
                 Seen.Add(seen);
+                idle.Restart();
             }
         }
 

@@ -139,7 +139,7 @@ namespace GardeLia
                     else
                     {
                         XML_Stock xML_Stock = xmlData_Stock.GetById(txtProductCode.Text);
-                        if (xML_Stock != null)
+                        if (xML_Stock != null && xML_Stock.TransactionType != "DELETE")
                         {
                             dialogResult = MessageBox.Show("Do you want to UPDATE this product?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                             if (dialogResult == DialogResult.Yes)

@@ -18,7 +18,7 @@ namespace GardeLia
 {
 	public class frmInvoiceHistory : Form
 	{
-		private string connString = "Data Source=pos-db.example\\SQLEXPRESS;Initial Catalog=SimplePOS;User ID=posuser;Password=<password>;Integrated Security=SSPI";
+		private string connString = LorsaRio.Properties.Settings.Default.SimplePOSConnectionString;
 
 		internal GroupBox GroupBox1;
 

@@ -14,7 +14,7 @@ namespace GardeLia
         : System.Windows.Forms.Form
     {
         #region Config
-        private string connString = "Data Source=dbserver.example\\SQLEXPRESS;Initial Catalog=SimplePOS;User ID=posuser;Password=YOUR_PASSWORD;Integrated Security=SSPI";
+        private string connString = LorsaRio.Properties.Settings.Default.SimplePOSConnectionString;
 
         string printername;
         #endregion
