@@ -19,13 +19,16 @@ namespace GardeLia.Tests
     static class Ui
     {
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
-        static readonly Queue<Func<Form, bool>> answers = new Queue<Func<Form, bool>>();
+        static readonly Queue<KeyValuePair<Type, Action<Form>>> answers = new Queue<KeyValuePair<Type, Action<Form>>>();
         public static readonly List<string> Seen = new List<string>();
         static readonly System.Diagnostics.Stopwatch idle = new System.Diagnostics.Stopwatch();
         static string stuck;
+        static Exception failure;
+        static readonly List<Form> answered = new List<Form>();
 
         static Ui()
         {
+            Program.RegisterFonts();
             Thread thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
@@ -39,28 +42,32 @@ namespace GardeLia.Tests
             work.Add(() =>
             {
                 answers.Clear();
+                answered.Clear();
                 Seen.Clear();
                 stuck = null;
+                failure = null;
                 idle.Restart();
                 System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
                 timer.Tick += (s, e) => Tick();
                 timer.Start();
                 try { test(); }
                 catch (Exception ex) { error = ex; }
+                error = failure ?? error;
                 timer.Dispose();
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     form.Dispose();
                 done.Set();
             });
             done.WaitOne();
+            Assert.True(stuck == null, stuck);
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
-            Assert.Null(stuck);
             Assert.Empty(answers);
         }
 
         static void Tick()
         {
+            answered.RemoveAll(f => !f.Visible);
             Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
             if (dialog == null)
                 return;
@@ -72,21 +79,26 @@ namespace GardeLia.Tests
                 dialog.Close();
                 return;
             }
-            if (answers.Count == 0 || dialog.Tag as string == "answered")
+            if (answers.Count == 0 || answered.Contains(dialog))
                 return;
-            if (answers.Peek()(dialog))
+            if (answers.Peek().Key.IsInstanceOfType(dialog))
             {
-                answers.Dequeue();
-                dialog.Tag = "answered";
+                Action<Form> answer = answers.Dequeue().Value;
+                answered.Add(dialog);
                 Seen.Add(seen);
                 idle.Restart();
+                dialog.BeginInvoke((Action)(() =>
+                {
+                    try { answer(dialog); }
+                    catch (Exception ex) { failure = failure ?? ex; dialog.Close(); }
+                }));
             }
         }
 
         // Answers the next dialog with the handler when it is of type T (a screen dialog), or any dialog when T is Form.
         public static void Answer<T>(Action<T> handler) where T : Form
         {
-            answers.Enqueue(form => { if (!(form is T)) return false; handler((T)form); return true; });
+            answers.Enqueue(new KeyValuePair<Type, Action<Form>>(typeof(T), form => handler((T)form)));
         }
 
         // Presses the button with this text in the next dialog (a MessageBox: "Yes", "No", "OK").

@@ -1025,6 +1025,7 @@ namespace GardeLia
 				if (printDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
 					printDialog1.PrinterSettings.PrintRange = printDialog1.PrinterSettings.PrintRange;
+					printDialog1.Document.PrintController = new PagePrintController();
 					printDialog1.Document.Print();
 				}
 			}

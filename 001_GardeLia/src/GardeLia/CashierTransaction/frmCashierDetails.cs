@@ -695,6 +695,7 @@ namespace GardeLia
                 printDialog1.ShowNetwork = true;
                 if (printDialog1.ShowDialog() == DialogResult.OK)
                 {
+                    printDialog1.Document.PrintController = new PagePrintController();
                     printDialog1.Document.Print();
                 }
             }
@@ -1254,7 +1255,7 @@ namespace GardeLia
 
         private PdfDocument pdf_PrintDailyList()
         {
-            if (PdfSharp.Capabilities.Build.IsCoreBuild) PdfSharp.Fonts.GlobalFontSettings.FontResolver = new FailsafeFontResolver();
+            if (PdfSharp.Capabilities.Build.IsCoreBuild && PdfSharp.Fonts.GlobalFontSettings.FontResolver == null) PdfSharp.Fonts.GlobalFontSettings.FontResolver = new FailsafeFontResolver();
             
             PdfDocument document = new PdfDocument();
 

@@ -1385,6 +1385,7 @@ private void btnBarCode_Click(object sender, EventArgs e)
                 if (prdInvoice.ShowDialog() == DialogResult.OK)
                 {
                     prdInvoice.PrinterSettings.PrintRange = prdInvoice.PrinterSettings.PrintRange;
+                    prdInvoice.Document.PrintController = new PagePrintController();
                     prdInvoice.Document.Print();
                 }
             }

@@ -1012,6 +1012,7 @@ namespace GardeLia
                 if (result == DialogResult.Yes)
                 {
                     prdInvoice.Document = pdPrintInvoice;
+                    prdInvoice.Document.PrintController = new PagePrintController();
                     prdInvoice.Document.Print();
                 }
             }
@@ -1026,6 +1027,7 @@ namespace GardeLia
                 if (result == DialogResult.Yes)
                 {
                     prdInvoice.Document = pdA4;
+                    prdInvoice.Document.PrintController = new PagePrintController();
                     prdInvoice.Document.Print();
                 }
             }
@@ -2294,8 +2296,8 @@ namespace GardeLia
                     context.DrawString(lsvInvoiceItems.Items[i].SubItems[3].Text, fmonoNormal, Brushes.Black, txtWidth, (y + yheight) / 2);
                     txtWidth = pWidth - endx - 105 - context.MeasureString(lsvInvoiceItems.Items[i].SubItems[2].Text.ToString(), fmonoNormal).Width;
                     context.DrawString(lsvInvoiceItems.Items[i].SubItems[2].Text, fmonoNormal, Brushes.Black, txtWidth, (y + yheight) / 2);
-                    txtWidth = pWidth - endx - 5 - context.MeasureString(double.Parse(lsvInvoiceItems.Items[i].SubItems[5].Text).ToString("F2"), fmonoNormal).Width;
-                    context.DrawString(double.Parse(lsvInvoiceItems.Items[i].SubItems[5].Text).ToString("F2"), fmonoNormal, Brushes.Black, txtWidth, (y + yheight) / 2);
+                    txtWidth = pWidth - endx - 5 - context.MeasureString(double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text).ToString("F2"), fmonoNormal).Width;
+                    context.DrawString(double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text).ToString("F2"), fmonoNormal, Brushes.Black, txtWidth, (y + yheight) / 2);
 
                     text = lsvInvoiceItems.Items[i].SubItems[0].Text;
                     SizeF length = context.MeasureString(text, fmonoNormal);

@@ -1,0 +1,293 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using LorsaRio;
+using LorsaRio.DatabaseModel;
+using Xunit;
+
+namespace GardeLia.Tests
+{
+    // Printing on the CUPS PDF printer and saving PDF files, from the menu; what came out is read back.
+    public class PrintingTests
+    {
+        static readonly string printed = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
+
+        static string Run(string tool, string arguments)
+        {
+            using (Process process = Process.Start(new ProcessStartInfo(tool, arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+
+        static string Text(string pdf)
+        {
+            return Run("pdftotext", "-layout \"" + pdf + "\" -");
+        }
+
+        static int Pages(string pdf)
+        {
+            return int.Parse(Run("pdfinfo", "\"" + pdf + "\"").Split('\n').First(l => l.StartsWith("Pages:")).Substring(6).Trim());
+        }
+
+        static bool HasImage(string pdf)
+        {
+            return Run("pdfimages", "-list \"" + pdf + "\"").Split('\n').Length > 3;
+        }
+
+        static string[] Printed()
+        {
+            return Directory.Exists(printed) ? Directory.GetFiles(printed, "*.pdf") : new string[0];
+        }
+
+        // The files the PDF printer wrote after those given, once they are complete
+        static string[] PrintedAfter(string[] before, int count)
+        {
+            for (int i = 0; i < 300; i++)
+            {
+                string[] files = Printed().Except(before).OrderBy(File.GetLastWriteTime).ToArray();
+                if (files.Length >= count && files.All(f => Text(f) != ""))
+                    return files;
+                Thread.Sleep(100);
+            }
+            return new string[0];
+        }
+
+        static void SaveAs(string file)
+        {
+            Ui.Answer<Form>(dialog => { Ui.Find<ComboBox>(dialog, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file; Ui.Find<Button>(dialog, b => b.Text == "Save").PerformClick(); });
+        }
+
+        static void ClosePreview()
+        {
+            Ui.Answer<PrintPreviewDialog>(preview => preview.Close());
+        }
+
+        static void Set(Form form, string box, string text)
+        {
+            Ui.Field<TextBox>(form, box).Text = text;
+        }
+
+        // Menu, QR image loaded in the cashier and one line of A1 x 2 on the till
+        static frmCashier CashierWithALine(out frmMain menu)
+        {
+            menu = Ui.Start();
+            menu.Company = "Garde Shop";
+            frmStock stock = Ui.Open<frmStock>(menu.btnStock);
+            Set(stock, "txtProductCode", "A1");
+            Set(stock, "txtDescription", "Apple Juice");
+            Set(stock, "txtBarCode", "600100");
+            Set(stock, "txtSellingPrice", "12.50");
+            Set(stock, "txtBuyingPrice", "8.00");
+            Set(stock, "txtTotalQty", "10");
+            Ui.Press("Yes");
+            Ui.Press("OK");
+            Ui.Click(stock, "btnOK");
+            stock.Close();
+            frmCashier cashier = Ui.Open<frmCashier>(menu.btnCashier);
+            Bitmap qr = new Bitmap(40, 40);
+            using (Graphics g = Graphics.FromImage(qr)) g.FillRectangle(Brushes.Black, 5, 5, 30, 30);
+            Ui.Field<PictureBox>(cashier, "picQR").Image = qr;
+            Set(cashier, "txtBarCode", "600100");
+            Ui.Input("2");
+            Ui.Click(cashier, "btnBarCode");
+            return cashier;
+        }
+
+        static void CheckOut(frmCashier cashier, string output)
+        {
+            Ui.Field<RadioButton>(cashier, output).Checked = true;
+            Ui.Press("Yes");
+            Ui.Answer<frmCashInput>(input => { Ui.Field<TextBox>(input, "txtCash").Text = "50"; Ui.Click(input, "btnOK"); });
+            Ui.Press("OK");
+        }
+
+        [Fact]
+        public void Cashier_CheckOutAndReprint_PrintTheInvoiceOnTheReceiptAndA4Printers()
+        {
+            Ui.Run(() =>
+            {
+                frmCashier cashier = CashierWithALine(out frmMain menu);
+                string invoice = DateTime.Now.ToString("yyyyMMdd") + "0001";
+                string[] before = Printed();
+                CheckOut(cashier, "rdoReceipt");
+                ClosePreview();
+                Ui.Press("Yes");
+                Ui.Click(cashier, "btnCheckOut");
+                string receipt = PrintedAfter(before, 2).Last();
+                Assert.Contains("ORIGINAL", Text(receipt));
+                Assert.Contains(invoice, Text(receipt));
+                Assert.Contains("Apple Juice", Text(receipt));
+                Assert.True(HasImage(receipt));
+
+                before = Printed();
+                Ui.Field<RadioButton>(cashier, "rdoA4").Checked = true;
+                Ui.Input(invoice);
+                ClosePreview();
+                Ui.Press("Yes");
+                Ui.Click(cashier, "btnReprint");
+                string a4 = PrintedAfter(before, 1).Single();
+                Assert.Contains("Re-Print", Text(a4));
+                Assert.Contains(invoice, Text(a4));
+                Assert.Matches(@"Apple Juice +2 +12\.50 +25\.00", Text(a4));
+                Assert.True(HasImage(a4));
+                Assert.DoesNotContain("Error", Ui.Seen);
+            });
+        }
+
+        [Fact]
+        public void Cashier_CheckOutThenDailyList_SaveTwoPdfFilesInOneRun()
+        {
+            Ui.Run(() =>
+            {
+                frmCashier cashier = CashierWithALine(out frmMain menu);
+                string invoicePdf = Path.Combine(menu.filepath, "invoice.pdf");
+                CheckOut(cashier, "rdoPdf");
+                Ui.Press("Yes");
+                SaveAs(invoicePdf);
+                Ui.Click(cashier, "btnCheckOut");
+                string text = Text(invoicePdf);
+                Assert.Contains("ORIGINAL", text);
+                Assert.Contains(DateTime.Now.ToString("yyyyMMdd") + "0001", text);
+                Assert.Matches(@"Apple Juice +2 +12\.50 +25\.00", text);
+                Assert.True(HasImage(invoicePdf));
+
+                frmCashierTransaction transactions = Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction);
+                Ui.Click(transactions, "btnGo2");
+                string dailyPdf = Path.Combine(menu.filepath, "daily.pdf");
+                SaveAs(dailyPdf);
+                Ui.Click(transactions, "btnPDF");
+                Assert.Contains("Apple Juice", Text(dailyPdf));
+                Assert.DoesNotContain("Error", Ui.Seen);
+            });
+        }
+
+        // A long daily list: 80 cashier lines of today
+        static frmCashierTransaction LongDailyList(out frmMain menu)
+        {
+            menu = Ui.Start();
+            new XmlData_CashierDetail(menu.filepath, "secret").AddAll(Enumerable.Range(1, 80).Select(i => new XML_CashierDetail
+            {
+                ProductCode = "P" + i, Desp = "Item " + i, SellingPrice = 1f, QTY = 1, InoviceNo = DateTime.Now.ToString("yyyyMMdd") + "0001",
+                InvoiceDate = DateTime.Now, Discount = 0f, Total = 1f, TransactionType = "ADD"
+            }).ToList());
+            frmCashierTransaction transactions = Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction);
+            Ui.Click(transactions, "btnGo2");
+            Assert.Equal("80.00", Ui.Field<TextBox>(transactions, "txtTotalAmount").Text);
+            return transactions;
+        }
+
+        [Fact]
+        public void CashierTransactions_PrintAndPdf_PutTheLongDailyListOnSeveralPages()
+        {
+            Ui.Run(() =>
+            {
+                frmCashierTransaction transactions = LongDailyList(out frmMain menu);
+                string pdf = Path.Combine(menu.filepath, "daily.pdf");
+                SaveAs(pdf);
+                Ui.Click(transactions, "btnPDF");
+                Assert.True(Pages(pdf) >= 2);
+                Assert.Contains("Item 80", Text(pdf));
+
+                string[] before = Printed();
+                ClosePreview();
+                Ui.Press("Yes");
+                Ui.Answer<Form>(print => Ui.Find<Button>(print, b => b.Text == "OK").PerformClick());
+                Ui.Click(transactions, "btnPrint");
+                string printedList = PrintedAfter(before, 1).Single();
+                Assert.True(Pages(printedList) >= 2);
+                Assert.Contains("Till Sales Records", Text(printedList));
+            });
+        }
+
+        [Fact]
+        public void PrintPreview_PagesZoomsMovesAndSavesThePagesAsPng()
+        {
+            Ui.Run(() =>
+            {
+                frmCashierTransaction transactions = LongDailyList(out frmMain menu);
+                string png = Path.Combine(menu.filepath, "page.png");
+                Ui.Answer<frmPrintPreview>(preview =>
+                {
+                    PictureBox picture = preview.picPreview;
+                    Assert.True(preview.Preview.Count >= 2);
+                    Assert.Same(preview.Preview[0], picture.Image);
+                    preview.traPage.Value = 2;
+                    typeof(TrackBar).GetMethod("OnScroll", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(preview.traPage, new object[] { EventArgs.Empty });
+                    Assert.Same(preview.Preview[1], picture.Image);
+                    Assert.Equal("2", Ui.Field<TextBox>(preview, "txtPageNo").Text);
+                    Ui.Field<TextBox>(preview, "txtPageNo").Text = "1";
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Field<TextBox>(preview, "txtPageNo"), new object[] { new KeyEventArgs(Keys.Return) });
+                    Assert.Same(preview.Preview[0], picture.Image);
+
+                    int width = picture.Width;
+                    Ui.Click(preview, "btnZoomIn");
+                    Assert.Equal((int)Math.Floor(width * 1.2), picture.Width);
+                    Ui.Click(preview, "btnMove");
+                    Assert.Equal(Cursors.Hand, picture.Cursor);
+                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0) });
+                    typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new MouseEventArgs(MouseButtons.Left, 0, 30, 25, 0) });
+                    typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 30, 25, 0) });
+                    Assert.Equal(new Point(20, 15), picture.Location);
+                    Ui.Click(preview, "btnZoomOut");
+                    Ui.Click(preview, "btnZoomOut");
+                    Assert.Equal(new Point(0, 0), picture.Location);
+                    Ui.Click(preview, "btnZoomIn");
+                    Ui.Click(preview, "btnRestore");
+                    Assert.Equal(Ui.Field<Panel>(preview, "pnlPicture").Width - 2, picture.Width);
+
+                    SaveAs(png);
+                    Ui.Click(preview, "btnSave");
+                    SaveAs(Path.Combine(menu.filepath, "pages.png"));
+                    Ui.Click(preview, "btnSaveAll");
+                    preview.Close();
+                });
+                Ui.Click(transactions, "btnPreview");
+                Assert.True(File.Exists(png));
+                Assert.True(File.Exists(Path.Combine(menu.filepath, "pages-01.png")));
+                Assert.True(File.Exists(Path.Combine(menu.filepath, "pages-02.png")));
+            });
+        }
+
+        [Fact]
+        public void DrawingContexts_DrawOnAGraphicsAndOnAPdfPage()
+        {
+            Ui.Run(() =>
+            {
+                Bitmap image = new Bitmap(200, 100);
+                using (Graphics g = Graphics.FromImage(image))
+                {
+                    g.Clear(Color.White);
+                    VelmeVia.IDrawingContext gdi = new VelmeVia.GdiDrawingContext(g);
+                    gdi.DrawRectangle(10, 10, 50, 30);
+                    gdi.DrawLine(Pens.Black, 0, 90, 199, 90);
+                    gdi.DrawString("Till", "Arial", 12, FontStyle.Bold, 100, 10);
+                    Assert.True(gdi.MeasureString("Till", new Font("Arial", 12)).Width > 10);
+                }
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(10, 20).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), image.GetPixel(150, 90).ToArgb());
+
+                string pdf = Path.Combine(Path.GetTempPath(), "gardelia-" + Guid.NewGuid().ToString("N") + ".pdf");
+                PdfSharp.Pdf.PdfDocument document = new PdfSharp.Pdf.PdfDocument();
+                PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(document.AddPage());
+                VelmeVia.IDrawingContext context = new VelmeVia.PdfDrawingContext(gfx);
+                context.DrawString("Courier line", "Courier New", 12, FontStyle.Regular, 50, 50);
+                context.DrawString("Arial line", new Font("Arial", 12, FontStyle.Italic), Brushes.Black, 50, 100);
+                context.DrawRectangle(40, 40, 300, 100);
+                context.DrawImage(image, new RectangleF(50, 150, 100, 50));
+                Assert.True(context.MeasureString("Arial line", new Font("Arial", 12)).Width > 10);
+                document.Save(pdf);
+                Assert.Contains("Courier line", Text(pdf));
+                Assert.Contains("Arial line", Text(pdf));
+                Assert.True(HasImage(pdf));
+            });
+        }
+    }
+}
