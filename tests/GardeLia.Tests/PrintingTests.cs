@@ -27,7 +27,7 @@ namespace GardeLia.Tests
             }
         }
 
-        static string Text(string pdf)
+        internal static string Text(string pdf)
         {
             return Run("pdftotext", "-layout \"" + pdf + "\" -");
         }
@@ -42,13 +42,13 @@ namespace GardeLia.Tests
             return Run("pdfimages", "-list \"" + pdf + "\"").Split('\n').Length > 3;
         }
 
-        static string[] Printed()
+        internal static string[] Printed()
         {
             return Directory.Exists(printed) ? Directory.GetFiles(printed, "*.pdf") : new string[0];
         }
 
         // The files the PDF printer wrote after those given, once they are complete
-        static string[] PrintedAfter(string[] before, int count)
+        internal static string[] PrintedAfter(string[] before, int count)
         {
             for (int i = 0; i < 300; i++)
             {

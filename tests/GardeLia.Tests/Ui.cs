@@ -29,6 +29,11 @@ namespace GardeLia.Tests
         static Ui()
         {
             Program.RegisterFonts();
+            // Mono's settings provider reads the entry assembly's .config, and xunit's domain has none: the
+            // program's connection string comes from the test's copy of App.config, as the program reads it
+            System.Configuration.ApplicationSettingsBase settings = (System.Configuration.ApplicationSettingsBase)typeof(frmMain).Assembly
+                .GetType("LorsaRio.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["SimplePOSConnectionString"] = System.Configuration.ConfigurationManager.ConnectionStrings["LorsaRio.Properties.Settings.SimplePOSConnectionString"].ConnectionString;
             Thread thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;

@@ -128,7 +128,8 @@ namespace GardeLia
                                     BarCode = txtBarCode.Text,
                                     SellingPrice = float.Parse(txtSellingPrice.Text),
                                     BuyingPrice = float.Parse(txtBuyingPrice.Text),
-                                    QTY = int.Parse(txtTotalQty.Text)
+                                    QTY = int.Parse(txtTotalQty.Text),
+                                    username = username
                                 };
                                 db.Stocks.InsertOnSubmit(stock);
                                 db.SubmitChanges();

@@ -971,7 +971,7 @@ namespace GardeLia
             string invoice;
             invoice = dtpDate.Value.ToString("yyyyMMdd") + "0001";
 
-            if (internat == true & login == true)
+            if (onlinemode == true)
             {
                 DataClassesPOS db = new DataClassesPOS(connString);
                 var MaxInvoiceNo = from s in db.CashierDetails where SqlMethods.Like(s.InoviceNo, (dtpDate.Value.ToString("yyyyMMdd")) + "%") orderby s.InoviceNo descending select s;
