@@ -1,68 +1,23 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using LorsaRio;
 using Xunit;
+using static GardeLia.Tests.Ui;
 
 namespace GardeLia.Tests
 {
     // The offline jobs, from the main menu as a user runs them.
     public class OfflineScreenTests
     {
-        static void Key(Control control, Keys key)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(key) });
-        }
-
-        static void Set(Form form, string box, string text)
-        {
-            Ui.Field<TextBox>(form, box).Text = text;
-        }
-
-        static string Get(Form form, string box)
-        {
-            return Ui.Field<Control>(form, box).Text;
-        }
-
-        static void AddStock(frmStock stock, string code, string desp, string barcode, string price)
-        {
-            Set(stock, "txtProductCode", code);
-            Set(stock, "txtDescription", desp);
-            Set(stock, "txtBarCode", barcode);
-            Set(stock, "txtSellingPrice", price);
-            Set(stock, "txtBuyingPrice", "1.00");
-            Set(stock, "txtTotalQty", "10");
-            Ui.Press("Yes");
-            Ui.Press("OK");
-            Ui.Click(stock, "btnOK");
-        }
-
         // Two products whose descriptions both hold "apple"
         static frmMain StartWithStock()
         {
             frmMain menu = Ui.Start();
-            frmStock stock = Ui.Open<frmStock>(menu.btnStock);
-            AddStock(stock, "A1", "Apple Juice", "600100", "12.50");
-            AddStock(stock, "A2", "Apple Pie", "600200", "20.00");
-            stock.Close();
+            AddStock(menu, "A1", "Apple Juice", "600100", "12.50");
+            AddStock(menu, "A2", "Apple Pie", "600200", "20.00");
             return menu;
-        }
-
-        static void Choose(int index)
-        {
-            Ui.Answer<frmSearchResult>(list => { list.lsbList.SelectedIndex = index; Ui.Find<Button>(list, b => b.Text == "OK").PerformClick(); });
-        }
-
-        static void CheckOut(frmCashier cashier, string cash)
-        {
-            Ui.Field<RadioButton>(cashier, "rdoPdf").Checked = true;
-            Ui.Press("Yes");
-            Ui.Answer<frmCashInput>(input => { Ui.Field<TextBox>(input, "txtCash").Text = cash; Ui.Click(input, "btnOK"); });
-            Ui.Press("OK");
-            Ui.Press("No");
-            Ui.Click(cashier, "btnCheckOut");
         }
 
         [Fact]
@@ -179,7 +134,7 @@ namespace GardeLia.Tests
                 Assert.Empty(new XmlData_Stock(menu.filepath, "secret").SearchProductCode("A1"));
                 Ui.Click(stock, "btnDelete");
 
-                AddStock(stock, "A1", "Apple Cider", "600300", "30.00");
+                AddStock(menu, "A1", "Apple Cider", "600300", "30.00");
                 Assert.Equal("Apple Cider", new XmlData_Stock(menu.filepath, "secret").SearchProductCode("A1").Single().Desp);
                 Assert.DoesNotContain("Error", Ui.Seen);
             });
@@ -194,7 +149,7 @@ namespace GardeLia.Tests
                 frmCashier cashier = Ui.Open<frmCashier>(menu.btnCashier);
                 Set(cashier, "txtProductCode", "A1");
                 Ui.Input("2");
-                Key(Ui.Field<TextBox>(cashier, "txtProductCode"), Keys.Return);
+                Raise(Ui.Field<TextBox>(cashier, "txtProductCode"), "OnKeyDown", new KeyEventArgs(Keys.Return));
                 Set(cashier, "txtDescription", "apple");
                 Choose(1);
                 Ui.Input("1.7");
@@ -284,11 +239,11 @@ namespace GardeLia.Tests
                 Ui.Click(cashier, "btnBarCode");
                 ListView lines = Ui.Field<ListView>(cashier, "lsvInvoiceItems");
                 lines.Items[0].Selected = true;
-                Key(lines, Keys.Delete);
+                Raise(lines, "OnKeyDown", new KeyEventArgs(Keys.Delete));
                 Assert.Equal("20.00", Get(cashier, "lblTotal"));
                 Assert.True(Ui.Field<Button>(cashier, "btnCheckOut").Enabled);
                 lines.Items[0].Selected = true;
-                Key(lines, Keys.Delete);
+                Raise(lines, "OnKeyDown", new KeyEventArgs(Keys.Delete));
                 Assert.Equal("0.00", Get(cashier, "lblTotal"));
                 Assert.False(Ui.Field<Button>(cashier, "btnCheckOut").Enabled);
             });
@@ -351,11 +306,15 @@ namespace GardeLia.Tests
                 Set(cashier, "txtBarCode", "600100");
                 Ui.Input("2");
                 Ui.Click(cashier, "btnBarCode");
-                CheckOut(cashier, "30");
+                PayCash(cashier, "rdoPdf", "30");
+                Ui.Press("No");
+                Ui.Click(cashier, "btnCheckOut");
                 Set(cashier, "txtBarCode", "600200");
                 Ui.Input("1");
                 Ui.Click(cashier, "btnBarCode");
-                CheckOut(cashier, "20");
+                PayCash(cashier, "rdoPdf", "20");
+                Ui.Press("No");
+                Ui.Click(cashier, "btnCheckOut");
 
                 XmlData_CashierDetail details = new XmlData_CashierDetail(menu.filepath, "secret");
                 string today = DateTime.Now.ToString("yyyyMMdd");

@@ -1,36 +1,16 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using LorsaRio;
 using Xunit;
+using static GardeLia.Tests.Ui;
 
 namespace GardeLia.Tests
 {
     // The online jobs, from the main menu in online mode, against the PostgreSQL database that .ci/run starts.
     public class OnlineScreenTests
     {
-        static void Set(Form form, string box, string text)
-        {
-            Ui.Field<TextBox>(form, box).Text = text;
-        }
-
-        static string Get(Form form, string box)
-        {
-            return Ui.Field<Control>(form, box).Text;
-        }
-
-        static void Raise(Control control, string method, EventArgs e)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-        }
-
-        static void Choose(int index)
-        {
-            Ui.Answer<frmSearchResult>(list => { list.lsbList.SelectedIndex = index; Ui.Find<Button>(list, b => b.Text == "OK").PerformClick(); });
-        }
-
         // An empty database and the menu in online mode
         static frmMain StartOnline(out DataClassesPOS db)
         {
@@ -39,21 +19,6 @@ namespace GardeLia.Tests
             db.ExecuteCommand("TRUNCATE TABLE [dbo].[Stock], [dbo].[CashierDetail], [dbo].[InvoiceItem], [dbo].[Invoice] RESTART IDENTITY");
             menu.chkOnline.Checked = true;
             return menu;
-        }
-
-        static void AddStock(frmMain menu, string code, string desp, string barcode, string price)
-        {
-            frmStock stock = Ui.Open<frmStock>(menu.btnStock);
-            Set(stock, "txtProductCode", code);
-            Set(stock, "txtDescription", desp);
-            Set(stock, "txtBarCode", barcode);
-            Set(stock, "txtSellingPrice", price);
-            Set(stock, "txtBuyingPrice", "1.00");
-            Set(stock, "txtTotalQty", "10");
-            Ui.Press("Yes");
-            Ui.Press("OK");
-            Ui.Click(stock, "btnOK");
-            stock.Close();
         }
 
         [Fact]
@@ -120,10 +85,7 @@ namespace GardeLia.Tests
                         Ui.Input("3");
                         Ui.Click(cashier, "btnBarCode");
                     }
-                    Ui.Field<RadioButton>(cashier, "rdoPdf").Checked = true;
-                    Ui.Press("Yes");
-                    Ui.Answer<frmCashInput>(input => { Ui.Field<TextBox>(input, "txtCash").Text = "100"; Ui.Click(input, "btnOK"); });
-                    Ui.Press("OK");
+                    PayCash(cashier, "rdoPdf", "100");
                     Ui.Press("No");
                     Ui.Click(cashier, "btnCheckOut");
                 }

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using LorsaRio;
 using LorsaRio.DatabaseModel;
 using Xunit;
+using static GardeLia.Tests.Ui;
 
 namespace GardeLia.Tests
 {
@@ -70,27 +71,12 @@ namespace GardeLia.Tests
             Ui.Answer<PrintPreviewDialog>(preview => preview.Close());
         }
 
-        static void Set(Form form, string box, string text)
-        {
-            Ui.Field<TextBox>(form, box).Text = text;
-        }
-
         // Menu, QR image loaded in the cashier and one line of A1 x 2 on the till
         static frmCashier CashierWithALine(out frmMain menu)
         {
             menu = Ui.Start();
             menu.Company = "Garde Shop";
-            frmStock stock = Ui.Open<frmStock>(menu.btnStock);
-            Set(stock, "txtProductCode", "A1");
-            Set(stock, "txtDescription", "Apple Juice");
-            Set(stock, "txtBarCode", "600100");
-            Set(stock, "txtSellingPrice", "12.50");
-            Set(stock, "txtBuyingPrice", "8.00");
-            Set(stock, "txtTotalQty", "10");
-            Ui.Press("Yes");
-            Ui.Press("OK");
-            Ui.Click(stock, "btnOK");
-            stock.Close();
+            AddStock(menu, "A1", "Apple Juice", "600100", "12.50");
             frmCashier cashier = Ui.Open<frmCashier>(menu.btnCashier);
             Bitmap qr = new Bitmap(40, 40);
             using (Graphics g = Graphics.FromImage(qr)) g.FillRectangle(Brushes.Black, 5, 5, 30, 30);
@@ -101,14 +87,6 @@ namespace GardeLia.Tests
             return cashier;
         }
 
-        static void CheckOut(frmCashier cashier, string output)
-        {
-            Ui.Field<RadioButton>(cashier, output).Checked = true;
-            Ui.Press("Yes");
-            Ui.Answer<frmCashInput>(input => { Ui.Field<TextBox>(input, "txtCash").Text = "50"; Ui.Click(input, "btnOK"); });
-            Ui.Press("OK");
-        }
-
         [Fact]
         public void Cashier_CheckOutAndReprint_PrintTheInvoiceOnTheReceiptAndA4Printers()
         {
@@ -117,7 +95,7 @@ namespace GardeLia.Tests
                 frmCashier cashier = CashierWithALine(out frmMain menu);
                 string invoice = DateTime.Now.ToString("yyyyMMdd") + "0001";
                 string[] before = Printed();
-                CheckOut(cashier, "rdoReceipt");
+                PayCash(cashier, "rdoReceipt", "50");
                 ClosePreview();
                 Ui.Press("Yes");
                 Ui.Click(cashier, "btnCheckOut");
@@ -149,7 +127,7 @@ namespace GardeLia.Tests
             {
                 frmCashier cashier = CashierWithALine(out frmMain menu);
                 string invoicePdf = Path.Combine(menu.filepath, "invoice.pdf");
-                CheckOut(cashier, "rdoPdf");
+                PayCash(cashier, "rdoPdf", "50");
                 Ui.Press("Yes");
                 SaveAs(invoicePdf);
                 Ui.Click(cashier, "btnCheckOut");
@@ -224,7 +202,7 @@ namespace GardeLia.Tests
                     Assert.Same(preview.Preview[1], picture.Image);
                     Assert.Equal("2", Ui.Field<TextBox>(preview, "txtPageNo").Text);
                     Ui.Field<TextBox>(preview, "txtPageNo").Text = "1";
-                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Ui.Field<TextBox>(preview, "txtPageNo"), new object[] { new KeyEventArgs(Keys.Return) });
+                    Raise(Ui.Field<TextBox>(preview, "txtPageNo"), "OnKeyDown", new KeyEventArgs(Keys.Return));
                     Assert.Same(preview.Preview[0], picture.Image);
 
                     int width = picture.Width;
@@ -232,9 +210,9 @@ namespace GardeLia.Tests
                     Assert.Equal((int)Math.Floor(width * 1.2), picture.Width);
                     Ui.Click(preview, "btnMove");
                     Assert.Equal(Cursors.Hand, picture.Cursor);
-                    typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0) });
-                    typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new MouseEventArgs(MouseButtons.Left, 0, 30, 25, 0) });
-                    typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 30, 25, 0) });
+                    Raise(picture, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+                    Raise(picture, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 30, 25, 0));
+                    Raise(picture, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 30, 25, 0));
                     Assert.Equal(new Point(20, 15), picture.Location);
                     Ui.Click(preview, "btnZoomOut");
                     Ui.Click(preview, "btnZoomOut");

@@ -141,6 +141,53 @@ namespace GardeLia.Tests
             Field<Button>(owner, button).PerformClick();
         }
 
+        public static void Set(Form form, string box, string text)
+        {
+            Field<TextBox>(form, box).Text = text;
+        }
+
+        public static string Get(Form form, string box)
+        {
+            return Field<Control>(form, box).Text;
+        }
+
+        // Raises a control's event as a key, mouse or click of the user would: OnKeyDown, OnMouseClick, ...
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
+        // Picks a line of the next frmSearchResult and presses OK
+        public static void Choose(int index)
+        {
+            Answer<frmSearchResult>(list => { list.lsbList.SelectedIndex = index; Find<Button>(list, b => b.Text == "OK").PerformClick(); });
+        }
+
+        // Adds a product on the Stock screen of the menu, answering its ADD question
+        public static void AddStock(frmMain menu, string code, string desp, string barcode, string price)
+        {
+            frmStock stock = Open<frmStock>(menu.btnStock);
+            Set(stock, "txtProductCode", code);
+            Set(stock, "txtDescription", desp);
+            Set(stock, "txtBarCode", barcode);
+            Set(stock, "txtSellingPrice", price);
+            Set(stock, "txtBuyingPrice", "1.00");
+            Set(stock, "txtTotalQty", "10");
+            Press("Yes");
+            Press("OK");
+            Click(stock, "btnOK");
+            stock.Close();
+        }
+
+        // Answers a check out on the output given: Create, the cash tendered, Done; the print questions follow
+        public static void PayCash(frmCashier cashier, string output, string cash)
+        {
+            Field<RadioButton>(cashier, output).Checked = true;
+            Press("Yes");
+            Answer<frmCashInput>(input => { Field<TextBox>(input, "txtCash").Text = cash; Click(input, "btnOK"); });
+            Press("OK");
+        }
+
         // A fresh data folder named in Setting.ini, and the main menu started on it, as the program starts.
         public static frmMain Start(string username = "tester", bool reset = true)
         {
