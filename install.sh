@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Installs what the build, the tests and the program need on Debian, and sets up the stand-ins:
-# PostgreSQL for SQL Server (role pos, database simplepos, the schema), the CUPS PDF printer (queue PDF, the default printer; its files land in ~/PDF) and the Windows
-# font names that CustomFontResolver reads, linked in ~/.fonts to the Liberation fonts.
+# PostgreSQL for SQL Server (role pos, database simplepos, the schema), the CUPS PDF printer (queue
+# PDF, the default printer; its files land in ~/PDF) and the Windows font names that
+# CustomFontResolver reads, linked in ~/.fonts to the Liberation fonts.
 set -euo pipefail
 cd "$(dirname "$0")"
 
