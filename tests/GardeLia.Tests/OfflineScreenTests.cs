@@ -39,6 +39,28 @@ namespace GardeLia.Tests
             });
         }
 
+        // Under Mono a Label that is not AutoSize draws no text when it is lower than one line of its font
+        [Fact]
+        public void Screens_EveryLabelIsTallEnoughToShowItsText()
+        {
+            Ui.Run(() =>
+            {
+                frmMain menu = Ui.Start();
+                Form[] screens = { menu, Ui.Open<frmCashier>(menu.btnCashier), Ui.Open<frmStock>(menu.btnStock),
+                    Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction), Ui.Open<frmInvoice>(menu.btnInvoice),
+                    Ui.Open<frmInvoiceHistory>(menu.btnInvoiceHistory), new frmPrintPreview(), new frmSearchResult(), new frmCashInput() };
+                string[] hidden = screens.SelectMany(screen => Labels(screen))
+                    .Where(label => label.Text != "" && !label.AutoSize && label.Height < label.Font.Height)
+                    .Select(label => label.FindForm().Name + "." + label.Name).ToArray();
+                Assert.Empty(hidden);
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<Label> Labels(Control parent)
+        {
+            return parent.Controls.OfType<Label>().Concat(parent.Controls.Cast<Control>().SelectMany(Labels));
+        }
+
         [Fact]
         public void Reset_WritesANewSaltAndClearsTheFilesTheOldSaltOpened()
         {

@@ -44,6 +44,10 @@ namespace GardeLia.Tests
                 Ui.Press("OK");
                 Ui.Click(stock, "btnOK");
                 Assert.Equal(13f, new DataClassesPOS(menu.connString).Stocks.Single(s => s.ProductCode == "A1").SellingPrice);
+                Set(stock, "txtProductCode", "A");
+                Ui.Press("No");
+                Ui.Click(stock, "btnOK");
+                Assert.Equal("Do you want to ADD this product?", Ui.Seen.Last());
 
                 Set(stock, "txtProductCode", "A2");
                 Ui.Press("Yes");
@@ -65,9 +69,12 @@ namespace GardeLia.Tests
                 db.SubmitChanges();
                 AddStock(menu, "A1", "Apple Juice", "600100", "12.50");
                 frmCashier cashier = Ui.Open<frmCashier>(menu.btnCashier);
+                Ui.Field<CheckBox>(cashier, "chkDiscount").Checked = true;
                 Set(cashier, "txtProductCode", "A1");
                 Ui.Input("2");
+                Ui.Input("1.50");
                 Ui.Click(cashier, "btnFindProduct");
+                Ui.Field<CheckBox>(cashier, "chkDiscount").Checked = false;
                 Set(cashier, "txtProductCode", "N1");
                 Set(cashier, "txtDescription", "Nuts");
                 Set(cashier, "txtBarCode", "600900");
@@ -75,7 +82,7 @@ namespace GardeLia.Tests
                 Set(cashier, "txtCost", "4.00");
                 Ui.Input("1");
                 Ui.Click(cashier, "btnAddSave");
-                Assert.Equal("32.00", Get(cashier, "lblTotal"));
+                Assert.Equal("30.50", Get(cashier, "lblTotal"));
 
                 for (int i = 1; i <= 2; i++)
                 {
@@ -100,7 +107,7 @@ namespace GardeLia.Tests
                 Ui.Press("No");
                 Ui.Click(cashier, "btnReprint");
                 Assert.Equal(2, Ui.Field<ListView>(cashier, "lsvInvoiceItems").Items.Count);
-                Assert.Equal("32.00", Get(cashier, "lblTotal"));
+                Assert.Equal("30.50", Get(cashier, "lblTotal"));
                 Assert.DoesNotContain("Error", Ui.Seen);
             });
         }
@@ -144,7 +151,7 @@ namespace GardeLia.Tests
                 Ui.Field<ToolStripMenuItem>(transactions, "ctmEditDate").PerformClick();
                 Assert.Single(lines.Items);
 
-                Ui.Field<DateTimePicker>(transactions, "dtpFrom").Value = DateTime.Today.AddDays(-2);
+                Ui.Field<DateTimePicker>(transactions, "dtpFrom").Value = DateTime.Today.AddDays(-1);
                 Ui.Click(transactions, "btnGo2");
                 lines.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Completed").Selected = true;
                 Ui.Press("Yes");
@@ -249,10 +256,10 @@ namespace GardeLia.Tests
                 DateTime today = DateTime.Today.AddHours(10);
                 AddInvoice(db, "INV0001", today.AddDays(-5), 100f);
                 AddInvoice(db, "INV0002", today, 115f);
-                AddInvoice(db, "INV0003", today.AddDays(-1), 230f);
+                AddInvoice(db, "INV0003", DateTime.Today.AddDays(-1), 230f);
                 AddInvoice(db, "CRV0001", today, -23f);
                 db.InvoiceItems.InsertOnSubmit(new InvoiceItem { InoviceID = 2, InvoiceItemNo = 1, ProductCode = "A1", Desp = "Apple", UnitPrice = 115f, QTY = 1, Discount = 0f, Total = 115f });
-                db.CashierDetails.InsertOnSubmit(new CashierDetail { ProductCode = "Completed", Desp = "Till", SellingPrice = 46f, QTY = 1, Total = 46f, InoviceNo = "9", InvoiceDate = today, username = "ann" });
+                db.CashierDetails.InsertOnSubmit(new CashierDetail { ProductCode = "Completed", Desp = "Till", SellingPrice = 46f, QTY = 1, Total = 46f, InoviceNo = "9", InvoiceDate = DateTime.Today.AddDays(-1), username = "ann" });
                 db.SubmitChanges();
 
                 frmInvoiceHistory history = Ui.Open<frmInvoiceHistory>(menu.btnInvoiceHistory);
@@ -271,10 +278,6 @@ namespace GardeLia.Tests
                 Set(history, "txtTo", "0003");
                 Ui.Click(history, "btnGo");
                 Assert.Equal(new[] { "INV0002", "INV0003" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
-
-                list.Items[0].Selected = true;
-                Ui.Answer<frmInvoice>(invoice => { Assert.Equal("INV0002", Get(invoice, "txtinvoiceno")); Assert.Single(Ui.Field<ListView>(invoice, "lsvInvoiceItems").Items); invoice.Close(); });
-                Raise(list, "OnDoubleClick", EventArgs.Empty);
 
                 list.Items[0].Selected = true;
                 Ui.Input("INV0003");
@@ -299,9 +302,18 @@ namespace GardeLia.Tests
                 Ui.Click(history, "btnRe2");
                 Assert.Equal(new[] { "INV0001", "INV0003", "INV0009" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
                 Assert.Equal(System.Drawing.Color.Red, list.Items[2].ForeColor);
+                list.Items[2].Selected = true;
+                Ui.Answer<frmInvoice>(invoice =>
+                {
+                    Assert.Equal("INV0009", Get(invoice, "txtinvoiceno"));
+                    Assert.Single(Ui.Field<ListView>(invoice, "lsvInvoiceItems").Items);
+                    Assert.Equal(DateTime.Today.AddDays(-2), Ui.Field<DateTimePicker>(invoice, "dtpDate").Value.Date);
+                    invoice.Close();
+                });
+                Raise(list, "OnDoubleClick", EventArgs.Empty);
 
                 Ui.Field<RadioButton>(history, "rdoDate").Checked = true;
-                Ui.Field<DateTimePicker>(history, "dtpFrom").Value = DateTime.Today.AddDays(-3);
+                Ui.Field<DateTimePicker>(history, "dtpFrom").Value = DateTime.Today.AddDays(-2);
                 Ui.Click(history, "btnRe1");
                 DataClassesPOS check = new DataClassesPOS(menu.connString);
                 Assert.Equal(new[] { "INV0001", "INV0002", "INV0003" }, check.Invoices.Where(i => i.Total >= 0).OrderBy(i => i.InvoiceDate).Select(i => i.InoviceNo));

@@ -38,6 +38,22 @@ namespace GardeLia.Tests
             return int.Parse(Run("pdfinfo", "\"" + pdf + "\"").Split('\n').First(l => l.StartsWith("Pages:")).Substring(6).Trim());
         }
 
+        // The top of the first ruled line across the printed page, in 1/100 inch (the page rendered at 50 dpi)
+        static int FirstRuledLine(string pdf)
+        {
+            string png = Path.Combine(Path.GetTempPath(), "gardelia-" + Guid.NewGuid().ToString("N"));
+            Run("pdftoppm", "-r 50 -gray -png -singlefile \"" + pdf + "\" " + png);
+            using (Bitmap page = new Bitmap(png + ".png"))
+                return 2 * Enumerable.Range(0, page.Height).First(y => Enumerable.Range(0, page.Width).Count(x => page.GetPixel(x, y).R < 128) > page.Width * 3 / 4);
+        }
+
+        // The heights of the "pg N" footers of the pages, in whole points
+        static double[] FooterHeights(string pdf)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(Run("pdftotext", "-bbox \"" + pdf + "\" -"), "yMin=\"([0-9.]+)\"[^>]*>pg<")
+                .Cast<System.Text.RegularExpressions.Match>().Select(m => Math.Round(double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture))).ToArray();
+        }
+
         static bool HasImage(string pdf)
         {
             return Run("pdfimages", "-list \"" + pdf + "\"").Split('\n').Length > 3;
@@ -99,7 +115,7 @@ namespace GardeLia.Tests
                 ClosePreview();
                 Ui.Press("Yes");
                 Ui.Click(cashier, "btnCheckOut");
-                string receipt = PrintedAfter(before, 2).Last();
+                string receipt = PrintedAfter(before, 1).Single();
                 Assert.Contains("ORIGINAL", Text(receipt));
                 Assert.Contains(invoice, Text(receipt));
                 Assert.Contains("Apple Juice", Text(receipt));
@@ -116,6 +132,7 @@ namespace GardeLia.Tests
                 Assert.Contains(invoice, Text(a4));
                 Assert.Matches(@"Apple Juice +2 +12\.50 +25\.00", Text(a4));
                 Assert.True(HasImage(a4));
+                Assert.InRange(FirstRuledLine(a4), 183, 187);
                 Assert.DoesNotContain("Error", Ui.Seen);
             });
         }
@@ -168,11 +185,19 @@ namespace GardeLia.Tests
             Ui.Run(() =>
             {
                 frmCashierTransaction transactions = LongDailyList(out frmMain menu);
+                DateTimePicker to = Ui.Field<DateTimePicker>(transactions, "dtpTo");
+                to.Value = DateTime.Today.AddDays(-7);
+                Ui.Click(transactions, "btnGo2");
+                SaveAs(Path.Combine(menu.filepath, "empty.pdf"));
+                Ui.Click(transactions, "btnPDF");
+                to.Value = DateTime.Today;
+                Ui.Click(transactions, "btnGo2");
                 string pdf = Path.Combine(menu.filepath, "daily.pdf");
                 SaveAs(pdf);
                 Ui.Click(transactions, "btnPDF");
                 Assert.True(Pages(pdf) >= 2);
                 Assert.Contains("Item 80", Text(pdf));
+                Assert.Contains("pg 1", Text(pdf));
 
                 string[] before = Printed();
                 ClosePreview();
@@ -182,6 +207,9 @@ namespace GardeLia.Tests
                 string printedList = PrintedAfter(before, 1).Single();
                 Assert.True(Pages(printedList) >= 2);
                 Assert.Contains("Till Sales Records", Text(printedList));
+                double[] footers = FooterHeights(printedList);
+                Assert.Equal(Pages(printedList), footers.Length);
+                Assert.Single(footers.Distinct());
             });
         }
 

@@ -98,7 +98,7 @@ namespace GardeLia
                         DataClassesPOS db = new DataClassesPOS(connString);
                         list = (from s in db.Stocks
                                 where s.username == username &
-                                SqlMethods.Like(s.ProductCode, "%" + txtProductCode.Text + "%")
+                                s.ProductCode == txtProductCode.Text
                                 orderby s.ProductCode
                                 select s).ToList();
                         if (list.Count() > 0)

@@ -283,7 +283,7 @@ namespace GardeLia
 			//
 			Label6.Location = new System.Drawing.Point(341, 634);
 			Label6.Name = "Label6";
-			Label6.Size = new System.Drawing.Size(128, 16);
+			Label6.Size = new System.Drawing.Size(128, 19);
 			Label6.TabIndex = 63;
 			Label6.Text = "Total Amount Incl VAT : ";
 			//
@@ -291,7 +291,7 @@ namespace GardeLia
 			//
 			Label7.Location = new System.Drawing.Point(341, 610);
 			Label7.Name = "Label7";
-			Label7.Size = new System.Drawing.Size(128, 16);
+			Label7.Size = new System.Drawing.Size(128, 19);
 			Label7.TabIndex = 62;
 			Label7.Text = "Total VAT Amount :";
 			//
@@ -299,7 +299,7 @@ namespace GardeLia
 			//
 			Label8.Location = new System.Drawing.Point(341, 586);
 			Label8.Name = "Label8";
-			Label8.Size = new System.Drawing.Size(128, 16);
+			Label8.Size = new System.Drawing.Size(128, 19);
 			Label8.TabIndex = 61;
 			Label8.Text = "Total Nett Amount :";
 			//
@@ -307,7 +307,7 @@ namespace GardeLia
 			//
 			lblTotal.Location = new System.Drawing.Point(485, 634);
 			lblTotal.Name = "lblTotal";
-			lblTotal.Size = new System.Drawing.Size(96, 16);
+			lblTotal.Size = new System.Drawing.Size(96, 19);
 			lblTotal.TabIndex = 60;
 			lblTotal.Text = "0.00";
 			lblTotal.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -316,7 +316,7 @@ namespace GardeLia
 			//
 			lblVAT.Location = new System.Drawing.Point(485, 610);
 			lblVAT.Name = "lblVAT";
-			lblVAT.Size = new System.Drawing.Size(96, 16);
+			lblVAT.Size = new System.Drawing.Size(96, 19);
 			lblVAT.TabIndex = 59;
 			lblVAT.Text = "0.00";
 			lblVAT.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -325,7 +325,7 @@ namespace GardeLia
 			//
 			lblNett.Location = new System.Drawing.Point(485, 586);
 			lblNett.Name = "lblNett";
-			lblNett.Size = new System.Drawing.Size(96, 16);
+			lblNett.Size = new System.Drawing.Size(96, 19);
 			lblNett.TabIndex = 58;
 			lblNett.Text = "0.00";
 			lblNett.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -369,7 +369,7 @@ namespace GardeLia
 			//
 			Label2.Location = new System.Drawing.Point(265, 84);
 			Label2.Name = "Label2";
-			Label2.Size = new System.Drawing.Size(40, 16);
+			Label2.Size = new System.Drawing.Size(40, 19);
 			Label2.TabIndex = 48;
 			Label2.Text = "To";
 			//
@@ -529,7 +529,7 @@ namespace GardeLia
 			//
 			label1.Location = new System.Drawing.Point(42, 632);
 			label1.Name = "label1";
-			label1.Size = new System.Drawing.Size(128, 16);
+			label1.Size = new System.Drawing.Size(128, 19);
 			label1.TabIndex = 77;
 			label1.Text = "Total Amount Incl VAT : ";
 			//
@@ -537,7 +537,7 @@ namespace GardeLia
 			//
 			label9.Location = new System.Drawing.Point(42, 608);
 			label9.Name = "label9";
-			label9.Size = new System.Drawing.Size(128, 16);
+			label9.Size = new System.Drawing.Size(128, 19);
 			label9.TabIndex = 76;
 			label9.Text = "Total VAT Amount :";
 			//
@@ -545,7 +545,7 @@ namespace GardeLia
 			//
 			label10.Location = new System.Drawing.Point(42, 584);
 			label10.Name = "label10";
-			label10.Size = new System.Drawing.Size(128, 16);
+			label10.Size = new System.Drawing.Size(128, 19);
 			label10.TabIndex = 75;
 			label10.Text = "Total Nett Amount :";
 			//
@@ -553,7 +553,7 @@ namespace GardeLia
 			//
 			lblTotalM.Location = new System.Drawing.Point(186, 632);
 			lblTotalM.Name = "lblTotalM";
-			lblTotalM.Size = new System.Drawing.Size(96, 16);
+			lblTotalM.Size = new System.Drawing.Size(96, 19);
 			lblTotalM.TabIndex = 74;
 			lblTotalM.Text = "0.00";
 			lblTotalM.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -562,7 +562,7 @@ namespace GardeLia
 			//
 			lblVATM.Location = new System.Drawing.Point(186, 608);
 			lblVATM.Name = "lblVATM";
-			lblVATM.Size = new System.Drawing.Size(96, 16);
+			lblVATM.Size = new System.Drawing.Size(96, 19);
 			lblVATM.TabIndex = 73;
 			lblVATM.Text = "0.00";
 			lblVATM.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -571,7 +571,7 @@ namespace GardeLia
 			//
 			lblNetm.Location = new System.Drawing.Point(186, 584);
 			lblNetm.Name = "lblNetm";
-			lblNetm.Size = new System.Drawing.Size(96, 16);
+			lblNetm.Size = new System.Drawing.Size(96, 19);
 			lblNetm.TabIndex = 72;
 			lblNetm.Text = "0.00";
 			lblNetm.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -677,7 +677,7 @@ namespace GardeLia
                 if (rdoDate.Checked)
 				{
 					var Inv = from k in db.Invoices
-							  where k.InvoiceDate > DateFrom & (k.InvoiceDate < DateTo)
+							  where k.InvoiceDate >= DateFrom & (k.InvoiceDate < DateTo)
 							  orderby k.InvoiceDate
 							  select k;
 					int count = default;
@@ -705,7 +705,7 @@ namespace GardeLia
 						}
 					}
 					var Det = from k in db.CashierDetails
-							  where k.InvoiceDate > DateFrom & k.InvoiceDate < DateTo & k.ProductCode == "Completed"
+							  where k.InvoiceDate >= DateFrom & k.InvoiceDate < DateTo & k.ProductCode == "Completed"
 							  orderby k.InoviceNo
 							  select k;
 					totaltill = 0.0;
@@ -1051,7 +1051,7 @@ namespace GardeLia
                 if (rdoDate.Checked)
 				{
 					var Inv = from k in db.Invoices
-							  where k.InvoiceDate > DateFrom & (k.InvoiceDate < DateTo)
+							  where k.InvoiceDate >= DateFrom & (k.InvoiceDate < DateTo)
 							  orderby k.InvoiceDate
 							  select k;
 					try

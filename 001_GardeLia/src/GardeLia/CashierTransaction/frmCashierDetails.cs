@@ -155,7 +155,7 @@ namespace GardeLia
             // 
             this.Label1.Location = new System.Drawing.Point(542, 609);
             this.Label1.Name = "Label1";
-            this.Label1.Size = new System.Drawing.Size(80, 16);
+            this.Label1.Size = new System.Drawing.Size(80, 19);
             this.Label1.TabIndex = 110;
             this.Label1.Text = "Total QTY";
             // 
@@ -319,7 +319,7 @@ namespace GardeLia
             // 
             this.label3.Location = new System.Drawing.Point(266, 609);
             this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(80, 16);
+            this.label3.Size = new System.Drawing.Size(80, 19);
             this.label3.TabIndex = 113;
             this.label3.Text = "Total VAT";
             // 
@@ -360,7 +360,7 @@ namespace GardeLia
             this.label5.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.label5.Location = new System.Drawing.Point(213, 30);
             this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(40, 16);
+            this.label5.Size = new System.Drawing.Size(40, 19);
             this.label5.TabIndex = 120;
             this.label5.Text = "To";
             // 
@@ -721,7 +721,7 @@ namespace GardeLia
                     {
                         DataClassesPOS context = new DataClassesPOS(connString);
                         queryitem = (from p in context.CashierDetails
-                                     where (p.InvoiceDate > DateFrom & p.InvoiceDate < DateTo)
+                                     where (p.InvoiceDate >= DateFrom & p.InvoiceDate < DateTo)
                                      select p).OrderBy(p => p.InvoiceDate).ToList();
 
                     }
@@ -918,7 +918,7 @@ namespace GardeLia
         {
 
          
-            pagenum = pagenum + 1;
+            pagenum = linenum == 0 ? 1 : pagenum + 1;
             e.HasMorePages = false;
             int x = 20;
             int y = 40;
@@ -1148,7 +1148,7 @@ namespace GardeLia
 
         private void pd_PrintDailyList(object sender, PrintPageEventArgs e)
         {
-            pagenum = pagenum + 1;
+            pagenum = linenum == 0 ? 1 : pagenum + 1;
             e.HasMorePages = false;
 
             Font FontHeaderTitle = new Font("Arial", 16, FontStyle.Bold);
@@ -1273,7 +1273,7 @@ namespace GardeLia
 
                 XGraphics gfx = XGraphics.FromPdfPage(page);
 
-                pagenum = pagenum + 1;
+                pagenum = linenum == 0 ? 1 : pagenum + 1;
 
                 XFont FontHeaderTitle = new XFont("Arial", 16.0, XFontStyleEx.Bold);
                 XFont FontCompanyInfo = new XFont("Arial", 8.0, XFontStyleEx.Italic);

@@ -467,7 +467,7 @@ namespace GardeLia
             // 
             this.lblVATAmount.Location = new System.Drawing.Point(304, 659);
             this.lblVATAmount.Name = "lblVATAmount";
-            this.lblVATAmount.Size = new System.Drawing.Size(136, 16);
+            this.lblVATAmount.Size = new System.Drawing.Size(136, 19);
             this.lblVATAmount.TabIndex = 103;
             this.lblVATAmount.Text = "VAT Amount";
             this.lblVATAmount.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
@@ -722,7 +722,8 @@ namespace GardeLia
             }
 
             InvoiceNo = txtinvoiceno.Text;
-            dtpDate.Value = DateTime.Now;
+            if (btnOk.Visible == true)
+                dtpDate.Value = DateTime.Now;
             try
             {
                 DataClassesPOS dp = new DataClassesPOS(connString);

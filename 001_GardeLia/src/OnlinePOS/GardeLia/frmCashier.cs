@@ -494,7 +494,7 @@ namespace GardeLia
             this.lblTotal.ForeColor = System.Drawing.Color.Green;
             this.lblTotal.Location = new System.Drawing.Point(336, 55);
             this.lblTotal.Name = "lblTotal";
-            this.lblTotal.Size = new System.Drawing.Size(668, 136);
+            this.lblTotal.Size = new System.Drawing.Size(668, 148);
             this.lblTotal.TabIndex = 131;
             this.lblTotal.Text = "0.00";
             this.lblTotal.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
@@ -1003,6 +1003,7 @@ namespace GardeLia
             {
                 pdPrintInvoice.PrinterSettings.PrinterName = TillPrinter;
                 prdInvoice.Document = pdPrintCopy;
+                prdInvoice.Document.PrintController = new PagePrintController();
                 prdInvoice.Document.Print();
                 pdPrintInvoice.DefaultPageSettings.PaperSize = new PaperSize("till", 300, pagelength + 50);
                 ppdInvoice.Document = pdPrintInvoice;
@@ -1558,8 +1559,8 @@ namespace GardeLia
                             lsvitem.SubItems.Add(item.SellingPrice.ToString("F2"));
                             lsvitem.SubItems.Add(item.QTY.ToString("0"));
                             lsvitem.SubItems.Add((item.QTY * item.SellingPrice).ToString("F2"));
-                            lsvitem.SubItems.Add("0.00");
-                            lsvitem.SubItems.Add((item.QTY * item.SellingPrice).ToString("F2"));
+                            lsvitem.SubItems.Add(item.Discount.ToString("F2"));
+                            lsvitem.SubItems.Add(item.Total.ToString("F2"));
                             lsvInvoiceItems.Items.Add(lsvitem);
                         }
                         Cal();
