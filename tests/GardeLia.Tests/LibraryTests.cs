@@ -30,6 +30,15 @@ namespace GardeLia.Tests
             catch (Exception) { return null; }
         }
 
+        // Runs the action with the culture given, as on a machine set up for it
+        static void InCulture(string name, Action action)
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+            try { action(); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
         [Fact]
         public void FileEncryptor_RoundTripsWithTheSaltInTheFileOrKeptApart()
         {
@@ -39,6 +48,7 @@ namespace GardeLia.Tests
             encryptor.DecryptFile(folder + "/a.enc", folder + "/a.txt", "pw");
             Assert.Equal("till roll", File.ReadAllText(folder + "/a.txt"));
             Assert.Equal("till roll", FileEncryptor.ConvertString(encryptor.DecryptFileStream(folder + "/a.enc", "pw").ToArray()));
+            Assert.Equal("till roll", new StreamReader(encryptor.DecryptFileStream(folder + "/a.enc", "pw")).ReadToEnd());
 
             FileEncryptor.saveSalt(folder + "/System");
             byte[] salt = FileEncryptor.loadSalt(folder + "/System.salt");
@@ -97,8 +107,8 @@ namespace GardeLia.Tests
             Assert.Equal("A1", store.SearchDesp("juice").Single().ProductCode);
             Assert.Equal("B1", store.SearchBarCode("600200").Single().ProductCode);
             Assert.Equal(2, store.SearchProductCode("1").Count());
-            store.Update(new XML_Stock { ProductCode = "A1", Desp = "Apple Juice 1l", BarCode = "600100", SellingPrice = 13f, BuyingPrice = 8f, QTY = 9 });
-            Stock stock = store.ConvertStock(store.GetById("A1"));
+            InCulture("de-DE", () => store.Update(new XML_Stock { ProductCode = "A1", Desp = "Apple Juice 1l", BarCode = "600100", SellingPrice = 13f, BuyingPrice = 8f, QTY = 9 }));
+            Stock stock = store.ConvertStock(new XmlData_Stock(folder, "pw").GetById("A1"));
             Assert.Equal(13f, stock.SellingPrice);
             Assert.Equal(9, stock.QTY);
             Assert.Equal("ADD", store.GetById("A1").TransactionType);
@@ -132,7 +142,7 @@ namespace GardeLia.Tests
             }).ToList());
             store = new XmlData_CashierDetail(folder, "pw");
             Assert.Equal("202612100002", store.SearchInvoiceNo("20261210").First().InoviceNo);
-            Assert.Equal(2, store.SearchInvoiceDate(new DateTime(2026, 12, 10), new DateTime(2026, 12, 11)).Count());
+            Assert.Equal(2, store.SearchInvoiceDate(new DateTime(2026, 12, 10, 10, 0, 0), new DateTime(2026, 12, 10, 10, 1, 0)).Count());
             Assert.Empty(store.SearchInvoiceDate(new DateTime(2026, 12, 11), new DateTime(2026, 12, 12)));
             Assert.Equal(2, store.SearchTranssactopnType("ADD").Count());
             CashierDetail row = store.ConvertCashierDetails(store.SearchProductCode("P1")).Single();
@@ -140,7 +150,11 @@ namespace GardeLia.Tests
             Assert.Equal("202612100002", store.Convert_XML_CashierDetails(new[] { row }).Single().InoviceNo);
             store.Delete("P1");
             Assert.Single(store.SearchInvoiceNo("20261210"));
+            Assert.Single(store.SearchInvoiceDate(new DateTime(2026, 12, 10), new DateTime(2026, 12, 11)));
             Assert.Throws<InvalidOperationException>(() => store.Delete("none"));
+            store.Add(new XML_CashierDetail { CashierDetailsID = 3, ProductCode = "P1", Desp = "again", InoviceNo = "202612100003", InvoiceDate = new DateTime(2026, 12, 10) });
+            InCulture("de-DE", () => store.Update(new XML_CashierDetail { ProductCode = "P1", Desp = "again", SellingPrice = 2.5f, QTY = 1, InoviceNo = "202612100003", InvoiceDate = new DateTime(2026, 12, 10), Total = 2.5f }));
+            Assert.Equal(2.5f, new XmlData_CashierDetail(folder, "pw").SearchProductCode("P1").Single().Total);
             Assert.False(store.CheckFileCleared());
         }
 
@@ -172,10 +186,12 @@ namespace GardeLia.Tests
             };
             products.Add(product);
             product.Colour = "Blue";
+            product.Remark = null;
             products.Update(product);
             Assert.Equal("Blue", new XmlData_Product(folder, "pw").SearchDesp("chair").Single().Colour);
             Assert.Equal(12, products.ConvertProduct(products.GetById("C1")).Warranty);
             Assert.Single(products.Convert_XML_Products(products.ConvertProducts(products.SearchBarCode("700"))));
+            Assert.Equal(0, products.Convert_XML_Products(new[] { new Product { ProductCode = "D1" } }).Single().Height);
             products.Delete("C1");
             Assert.Empty(products.SearchProductCode("C1"));
             products.Add(product);
@@ -184,8 +200,9 @@ namespace GardeLia.Tests
             XmlData_Login logins = new XmlData_Login(folder, "pw");
             logins.Add(new XML_Login { loginID = 1, username = "ann", password = "x", offline = true, logValidTime = DateTime.Today });
             Assert.Throws<InvalidOperationException>(() => logins.Add(new XML_Login { username = "ann", password = "y" }));
-            logins.Update(new XML_Login { username = "ann", password = "y", offline = false, logValidTime = DateTime.Today });
+            InCulture("en-GB", () => logins.Update(new XML_Login { username = "ann", password = "y", offline = false, logValidTime = new DateTime(2026, 3, 4) }));
             Assert.Equal("y", new XmlData_Login(folder, "pw").GetById("ann").password);
+            Assert.Equal(new DateTime(2026, 3, 4), new XmlData_Login(folder, "pw").GetById("ann").logValidTime);
             logins.Delete("ann");
             Assert.Empty(logins.GetAll());
             Assert.Throws<InvalidOperationException>(() => logins.Update(new XML_Login { username = "ann", password = "z" }));

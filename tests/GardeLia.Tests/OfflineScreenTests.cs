@@ -210,13 +210,19 @@ namespace GardeLia.Tests
                 Ui.Input("-4");
                 Ui.Input("");
                 Ui.Click(cashier, "btnBarCode");
+                Set(cashier, "txtBarCode", "600100");
+                Ui.Input("1");
+                Ui.Press("Cancel");
+                Ui.Input("");
+                Ui.Click(cashier, "btnBarCode");
 
                 ListView lines = Ui.Field<ListView>(cashier, "lsvInvoiceItems");
                 Assert.Equal(new[] { "A2", "Apple Pie", "25.00", "3", "75.00", "5.00", "70.00" }, lines.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text));
                 Assert.Equal("0.00", lines.Items[1].SubItems[2].Text);
-                Assert.Equal("70.00", Get(cashier, "lblTotal"));
+                Assert.Equal("12.50", lines.Items[2].SubItems[2].Text);
+                Assert.Equal("82.50", Get(cashier, "lblTotal"));
                 Assert.Equal("5.00", Get(cashier, "txtTotalDiscount"));
-                Assert.Equal("60.87", Get(cashier, "txtTotalExcl"));
+                Assert.Equal("71.74", Get(cashier, "txtTotalExcl"));
             });
         }
 

@@ -30,6 +30,13 @@ namespace GardeLia.Tests
                 AddStock(menu, "A1", "Apple Juice", "600100", "12.50");
                 AddStock(menu, "A2", "Apple Pie", "600200", "20.00");
                 Assert.Equal("ann", db.Stocks.Single(s => s.ProductCode == "A1").username);
+                db.Stocks.InsertOnSubmit(new Stock { ProductCode = "B9", Desp = "Bob's", BarCode = "", SellingPrice = 1f, BuyingPrice = 1f, QTY = 1, username = "bob" });
+                db.SubmitChanges();
+                db.ExecuteCommand("UPDATE [dbo].[Preference] SET [VAT] = NULL WHERE [Code] = 'System'");
+                frmMain noVat = new frmMain();
+                try { noVat.Show(); }
+                finally { db.ExecuteCommand("UPDATE [dbo].[Preference] SET [VAT] = 15 WHERE [Code] = 'System'"); }
+                Assert.True(noVat.internat);
 
                 frmStock stock = Ui.Open<frmStock>(menu.btnStock);
                 Set(stock, "txtBarCode", "600200");
@@ -49,11 +56,13 @@ namespace GardeLia.Tests
                 Ui.Click(stock, "btnOK");
                 Assert.Equal("Do you want to ADD this product?", Ui.Seen.Last());
 
+                Set(stock, "txtProductCode", "B9");
+                Ui.Click(stock, "btnDelete");
                 Set(stock, "txtProductCode", "A2");
                 Ui.Press("Yes");
                 Ui.Press("OK");
                 Ui.Click(stock, "btnDelete");
-                Assert.Equal(new[] { "A1" }, new DataClassesPOS(menu.connString).Stocks.Select(s => s.ProductCode));
+                Assert.Equal(new[] { "A1", "B9" }, new DataClassesPOS(menu.connString).Stocks.Select(s => s.ProductCode).OrderBy(c => c));
                 Assert.DoesNotContain("Error", Ui.Seen);
             });
         }
@@ -101,13 +110,21 @@ namespace GardeLia.Tests
                 Assert.Equal(new[] { "A1:" + today + "0001", "N1:" + today + "0001", "N1:" + today + "0002" },
                     check.CashierDetails.Where(c => c.username == "ann" && c.ProductCode != "Z").OrderBy(c => c.CashierDetailsID).ToList().Select(c => c.ProductCode + ":" + c.InoviceNo));
 
+                Set(cashier, "txtBarCode", "600100");
+                Ui.Input("1");
+                Ui.Click(cashier, "btnBarCode");
                 Ui.Field<RadioButton>(cashier, "rdoA4").Checked = true;
                 Ui.Input(today + "0001");
-                Ui.Answer<PrintPreviewDialog>(preview => preview.Close());
+                Ui.Answer<PrintPreviewDialog>(preview =>
+                {
+                    Assert.Equal(2, Ui.Field<ListView>(cashier, "lsvInvoiceItems").Items.Count);
+                    Assert.Equal("30.50", Get(cashier, "lblTotal"));
+                    preview.Close();
+                });
                 Ui.Press("No");
                 Ui.Click(cashier, "btnReprint");
-                Assert.Equal(2, Ui.Field<ListView>(cashier, "lsvInvoiceItems").Items.Count);
-                Assert.Equal("30.50", Get(cashier, "lblTotal"));
+                Assert.Equal(new[] { "A1" }, Ui.Field<ListView>(cashier, "lsvInvoiceItems").Items.Cast<ListViewItem>().Select(i => i.Text));
+                Assert.Equal("12.50", Get(cashier, "lblTotal"));
                 Assert.DoesNotContain("Error", Ui.Seen);
             });
         }
@@ -228,6 +245,10 @@ namespace GardeLia.Tests
                 Invoice first = check.Invoices.Single(i => i.InoviceNo == "INV0001");
                 Assert.Equal(35f, first.Total);
                 Assert.Equal(new[] { "A2:2:5" }, first.InvoiceItems.Select(i => i.ProductCode + ":" + i.QTY + ":" + i.Discount));
+                AddInvoice(db, "INV9999", DateTime.Today, 10f);
+                AddInvoice(db, "INV10000", DateTime.Today, 10f);
+                CreateInvoice(menu, "1");
+                Assert.True(new DataClassesPOS(menu.connString).Invoices.Any(i => i.InoviceNo == "INV10001"));
 
                 invoice = Ui.Open<frmInvoice>(menu.btnInvoice);
                 before = PrintingTests.Printed();
@@ -274,10 +295,13 @@ namespace GardeLia.Tests
 
                 Ui.Field<RadioButton>(history, "rdoNumber").Checked = true;
                 Set(history, "txtFromHead", "INV");
+                Set(history, "txtFrom", "abc");
+                Raise(Ui.Field<TextBox>(history, "txtFrom"), "OnLeave", EventArgs.Empty);
                 Set(history, "txtFrom", "0002");
                 Set(history, "txtTo", "0003");
                 Ui.Click(history, "btnGo");
                 Assert.Equal(new[] { "INV0002", "INV0003" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
+                Assert.Equal(0, Ui.Field<double>(history, "totaltill"));
 
                 list.Items[0].Selected = true;
                 Ui.Input("INV0003");
@@ -298,7 +322,12 @@ namespace GardeLia.Tests
                 Ui.Click(history, "btnDate");
                 Assert.Equal(DateTime.Today.AddDays(-2), new DataClassesPOS(menu.connString).Invoices.Single(i => i.InoviceNo == "INV0009").InvoiceDate);
 
+                Set(history, "txtFromHead", "CRV");
                 Set(history, "txtFrom", "0001");
+                Ui.Click(history, "btnRe2");
+                Assert.Equal("0.00", Get(history, "lblTotal"));
+                Assert.Equal("-23.00", Get(history, "lblTotalM"));
+                Set(history, "txtFromHead", "INV");
                 Ui.Click(history, "btnRe2");
                 Assert.Equal(new[] { "INV0001", "INV0003", "INV0009" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
                 Assert.Equal(System.Drawing.Color.Red, list.Items[2].ForeColor);
@@ -317,6 +346,9 @@ namespace GardeLia.Tests
                 Ui.Click(history, "btnRe1");
                 DataClassesPOS check = new DataClassesPOS(menu.connString);
                 Assert.Equal(new[] { "INV0001", "INV0002", "INV0003" }, check.Invoices.Where(i => i.Total >= 0).OrderBy(i => i.InvoiceDate).Select(i => i.InoviceNo));
+                Assert.Equal("345.00", Get(history, "lblTotal"));
+                Assert.Equal("-23.00", Get(history, "lblTotalM"));
+                Assert.Equal(40f, Ui.Field<double>(history, "totaltillext"), 0);
 
                 list.Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == "INV0002").Selected = true;
                 Ui.Press("Yes");

@@ -190,7 +190,8 @@ namespace GardeLia
                 {
                     DataClassesPOS db = new DataClassesPOS(connString);
                     IQueryable<Stock> queryable = from s in db.Stocks
-                                                  where s.ProductCode == txtProductCode.Text
+                                                  where s.username == username &
+                                                  s.ProductCode == txtProductCode.Text
                                                   select s;
                     if (queryable.Count() == 1)
                     {
@@ -722,7 +723,7 @@ namespace GardeLia
             btnProductCode.TabIndex = 1;
             btnProductCode.Text = "Find";
             btnProductCode.Click += btnProductCode_Click;
-            btnProductCode.Leave += txtProductCode_Leave;
+            txtProductCode.Leave += txtProductCode_Leave;
             // 
             // btnOK
             // 

@@ -18,6 +18,7 @@ namespace GardeLia
 
         public override void OnStartPrint(PrintDocument document, PrintEventArgs e)
         {
+            cancelled = false;
             if (!mono)
             {
                 base.OnStartPrint(document, e);

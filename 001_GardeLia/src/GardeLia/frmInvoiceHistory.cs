@@ -720,6 +720,7 @@ namespace GardeLia
 				}
 				else
 				{
+					totaltill = totaltillvat = totaltillext = 0.0;
 					var Inv = from k in db.Invoices
 							  where SqlMethods.Like(k.InoviceNo, txtFromHead.Text + "%")
 							  orderby k.InoviceNo
@@ -953,12 +954,14 @@ namespace GardeLia
 
 		private void txtFrom_Leave(object sender, EventArgs e)
 		{
-			txtFrom.Text = int.Parse(txtFrom.Text).ToString("D4");
+			if (int.TryParse(txtFrom.Text, out int number))
+				txtFrom.Text = number.ToString("D4");
 		}
 
 		private void txtTo_Leave(object sender, EventArgs e)
 		{
-			txtTo.Text = int.Parse(txtTo.Text).ToString("D4");
+			if (int.TryParse(txtTo.Text, out int number))
+				txtTo.Text = number.ToString("D4");
 		}
 
 		private void btnDate_Click(object sender, EventArgs e)
@@ -1038,6 +1041,8 @@ namespace GardeLia
 				lsvItem.Items.Clear();
 				double tot = 0.0;
 				double totext = 0.0;
+				double totalm = 0.0;
+				double totalextm = 0.0;
 				string veryInvoiceNo = "INV0000";
 				string veryCreditNo = "CRV0000";
 				DateTime ts = dtpTo.Value;
@@ -1100,13 +1105,35 @@ namespace GardeLia
 						lvi.SubItems.Add((iv.Total.Value - iv.TotalExVAT.Value).ToString("F2"));
 						lvi.SubItems.Add(iv.Total.Value.ToString("F2"));
 						lsvItem.Items.Add(lvi);
-						tot += (double)iv.Total.Value;
-						totext += (double)iv.TotalExVAT.Value;
+						if (iv.Total.Value >= 0f)
+						{
+							tot += (double)iv.Total.Value;
+							totext += (double)iv.TotalExVAT.Value;
+						}
+						else
+						{
+							totalm += (double)iv.Total.Value;
+							totalextm += (double)iv.TotalExVAT.Value;
+						}
 					}
+					var Det = from k in db.CashierDetails
+							  where k.InvoiceDate >= DateFrom & k.InvoiceDate < DateTo & k.ProductCode == "Completed"
+							  orderby k.InoviceNo
+							  select k;
+					totaltill = 0.0;
+					foreach (CashierDetail de in Det)
+					{
+						totaltill += de.Total;
+					}
+					totaltillext = double.Parse((totaltill / (1.0 + VAT)).ToString("F2"));
+					totaltillvat = totaltill - totaltillext;
 				}
 				lblTotal.Text = tot.ToString("F2");
 				lblVAT.Text = (tot - totext).ToString("F2");
 				lblNett.Text = totext.ToString("F2");
+				lblTotalM.Text = totalm.ToString("F2");
+				lblVATM.Text = (totalm - totalextm).ToString("F2");
+				lblNetm.Text = totalextm.ToString("F2");
 				lsvitem_Background();
 				db.SubmitChanges();
 			}
@@ -1123,10 +1150,13 @@ namespace GardeLia
 				lsvItem.Items.Clear();
 				double tot = 0.0;
 				double totext = 0.0;
+				double totalm = 0.0;
+				double totalextm = 0.0;
 				DataClassesPOS db = new DataClassesPOS(connString);
 				DateTime date = DateTime.Parse("1980/01/01");
 				if (rdoNumber.Checked)
 				{
+					totaltill = totaltillvat = totaltillext = 0.0;
 					var Inv = (from k in db.Invoices
 							   where SqlMethods.Like(k.InoviceNo, txtFromHead.Text + "%")
 							   orderby k.InoviceNo
@@ -1151,8 +1181,16 @@ namespace GardeLia
 								lvi.ForeColor = Color.Red;
 							}
 							lsvItem.Items.Add(lvi);
-							tot += iv.Total.Value;
-							totext += iv.TotalExVAT.Value;
+							if (iv.Total.Value >= 0f)
+							{
+								tot += iv.Total.Value;
+								totext += iv.TotalExVAT.Value;
+							}
+							else
+							{
+								totalm += iv.Total.Value;
+								totalextm += iv.TotalExVAT.Value;
+							}
 							date = iv.InvoiceDate.Value;
 						}
 						else
@@ -1164,6 +1202,9 @@ namespace GardeLia
 				lblTotal.Text = tot.ToString("F2");
 				lblVAT.Text = (tot - totext).ToString("F2");
 				lblNett.Text = totext.ToString("F2");
+				lblTotalM.Text = totalm.ToString("F2");
+				lblVATM.Text = (totalm - totalextm).ToString("F2");
+				lblNetm.Text = totalextm.ToString("F2");
 				lsvitem_Background();
 			}
 			catch

@@ -182,7 +182,7 @@ namespace GardeLia
                     Company = pref.CompanyName;
                     RegNo = pref.ComapnyReg;
                     VATNo = pref.VATNo;
-                    VAT = pref.VAT.Value.ToString();
+                    VAT = pref.VAT.GetValueOrDefault().ToString();
                     Address = pref.Address;
                     Tel = pref.Tel;
                 }

@@ -252,17 +252,17 @@ namespace LorsaRio
                     Desp = item.Desp,
                     BarCode = item.BarCode,
 
-                    Height = item.Height.Value,
-                    Width = item.Width.Value,
-                    Length = item.Length.Value,
-                    Weight = item.Weight.Value,
+                    Height = item.Height.GetValueOrDefault(),
+                    Width = item.Width.GetValueOrDefault(),
+                    Length = item.Length.GetValueOrDefault(),
+                    Weight = item.Weight.GetValueOrDefault(),
 
                     Colour = item.Colour,
                     Material = item.Material,
                     BrandCode = item.BrandCode,
                     Type = item.Type,
 
-                    Warranty = item.Warranty.Value,
+                    Warranty = item.Warranty.GetValueOrDefault(),
                     Specification = item.Specification,
                     Remark = item.Remark,
                     PicPath = item.PicPath,
@@ -397,22 +397,22 @@ namespace LorsaRio
 
             if (productElement != null)
             {
-                productElement.Element("Desp").Value = product.Desp.ToString();
+                productElement.Element("Desp").Value = product.Desp ?? "";
                 productElement.Element("ProductCode").Value = product.ProductCode.ToString();
-                productElement.Element("BarCode").Value = product.BarCode.ToString();
+                productElement.Element("BarCode").Value = product.BarCode ?? "";
                 productElement.Element("Height").Value = product.Height.ToString();
                 productElement.Element("Width").Value = product.Width.ToString();
                 productElement.Element("Length").Value = product.Length.ToString();
                 productElement.Element("Weight").Value = product.Weight.ToString();
-                productElement.Element("Colour").Value = product.Colour.ToString();
-                productElement.Element("Material").Value = product.Material.ToString();
-                productElement.Element("BrandCode").Value = product.BrandCode.ToString();
-                productElement.Element("Type").Value = product.Type.ToString();
+                productElement.Element("Colour").Value = product.Colour ?? "";
+                productElement.Element("Material").Value = product.Material ?? "";
+                productElement.Element("BrandCode").Value = product.BrandCode ?? "";
+                productElement.Element("Type").Value = product.Type ?? "";
                 productElement.Element("Warranty").Value = product.Warranty.ToString();
-                productElement.Element("Specification").Value = product.Specification.ToString();
-                productElement.Element("Remark").Value = product.Remark.ToString();
-                productElement.Element("PicPath").Value = product.PicPath.ToString();
-                productElement.Element("PicFolder").Value = product.PicFolder.ToString();
+                productElement.Element("Specification").Value = product.Specification ?? "";
+                productElement.Element("Remark").Value = product.Remark ?? "";
+                productElement.Element("PicPath").Value = product.PicPath ?? "";
+                productElement.Element("PicFolder").Value = product.PicFolder ?? "";
 
                 if(productElement.Element("TransactionType").Value != "ADD")
                 {

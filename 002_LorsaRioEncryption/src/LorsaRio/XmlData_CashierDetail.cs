@@ -1,6 +1,7 @@
 using LorsaRio.DatabaseModel;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -152,7 +153,7 @@ namespace LorsaRio
                 Total = (float)e.Element("Total"),
                 TransactionType = (string)e.Element("TransactionType")
 
-            }).Where(k => k.InvoiceDate > DateFrom && k.InvoiceDate < DateTo).OrderBy(a => a.InvoiceDate).ToList();
+            }).Where(k => k.TransactionType != "DELETE" && k.InvoiceDate >= DateFrom && k.InvoiceDate <= DateTo).OrderBy(a => a.InvoiceDate).ToList();
 
         }
 
@@ -251,7 +252,8 @@ namespace LorsaRio
 
         public void Add(XML_CashierDetail CashierDetail)
         {
-            if (GetById(CashierDetail.ProductCode) != null)
+            XML_CashierDetail existing = GetById(CashierDetail.ProductCode);
+            if (existing != null && existing.TransactionType != "DELETE")
             {
                 throw new InvalidOperationException($"Product Code {CashierDetail.ProductCode} already exists.");
             }
@@ -311,12 +313,12 @@ namespace LorsaRio
             {
                 CashierDetailElement.Element("ProductCode").Value = CashierDetail.ProductCode.ToString();
                 CashierDetailElement.Element("Desp").Value = CashierDetail.Desp.ToString();
-                CashierDetailElement.Element("SellingPrice").Value = CashierDetail.SellingPrice.ToString("F2");
+                CashierDetailElement.Element("SellingPrice").Value = CashierDetail.SellingPrice.ToString("F2", CultureInfo.InvariantCulture);
                 CashierDetailElement.Element("QTY").Value = CashierDetail.QTY.ToString("0");
                 CashierDetailElement.Element("InoviceNo").Value = CashierDetail.InoviceNo.ToString();
                 CashierDetailElement.Element("InvoiceDate").Value = CashierDetail.InvoiceDate.ToString("yyyy-MM-dd");
-                CashierDetailElement.Element("Discount").Value = CashierDetail.Discount.ToString("F2");
-                CashierDetailElement.Element("Total").Value = CashierDetail.Total.ToString("F2");
+                CashierDetailElement.Element("Discount").Value = CashierDetail.Discount.ToString("F2", CultureInfo.InvariantCulture);
+                CashierDetailElement.Element("Total").Value = CashierDetail.Total.ToString("F2", CultureInfo.InvariantCulture);
                 if (CashierDetailElement.Element("TransactionType").Value != "ADD")
                 {
                     CashierDetailElement.Element("TransactionType").Value = "UPDATE";

@@ -1,6 +1,7 @@
 using LorsaRio.DatabaseModel;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -268,11 +269,11 @@ new XElement("TransactionType", "ADD"));
             if (StockToUpdate != null)
             {
                 StockToUpdate.Element("Desp").Value = stock.Desp;
-                StockToUpdate.Element("SellingPrice").Value = stock.SellingPrice.ToString("F2");
+                StockToUpdate.Element("SellingPrice").Value = stock.SellingPrice.ToString("F2", CultureInfo.InvariantCulture);
                 StockToUpdate.Element("ProductCode").Value = stock.ProductCode.ToString();
                 StockToUpdate.Element("BarCode").Value = stock.BarCode.ToString();
 
-                StockToUpdate.Element("BuyingPrice").Value = stock.BuyingPrice.ToString("F2");
+                StockToUpdate.Element("BuyingPrice").Value = stock.BuyingPrice.ToString("F2", CultureInfo.InvariantCulture);
                 StockToUpdate.Element("QTY").Value = stock.QTY.ToString("0");
                 if (StockToUpdate.Element("TransactionType").Value != "ADD")
                     StockToUpdate.Element("TransactionType").Value = "UPDATE";

@@ -108,7 +108,7 @@ namespace LorsaRio
             {
                 loginElement.Element("password").Value = login.password;
                 loginElement.Element("offline").Value = login.offline.ToString();
-                loginElement.Element("logValidTime").Value = login.logValidTime.ToString();
+                loginElement.Element("logValidTime").SetValue(login.logValidTime);
                 SaveDocument();
             }
             else

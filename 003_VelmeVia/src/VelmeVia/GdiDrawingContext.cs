@@ -24,7 +24,7 @@ namespace VelmeVia
 
         public void DrawString(string text, string fontFamily, float fontSize, FontStyle style, float x, float y)
         {
-            Font font = new Font(fontFamily, fontSize, style);
+            using (Font font = new Font(fontFamily, fontSize, style))
             using (SolidBrush brush = new SolidBrush(Color.Black))
             {
                 _gdiGraphics.DrawString(text, font, brush, x, y);

@@ -123,7 +123,7 @@ namespace VelmeVia
             double topOffset = _pdfGraphics.MeasureString(text, pdfFont).Height * 0.72;
             _pdfGraphics.Save();
 
-            string ff = font.FontFamily.ToString();
+            string ff = font.FontFamily.Name;
 
             System.Drawing.FontStyle style = font.Style;
             bool applyItalicEffect = false;

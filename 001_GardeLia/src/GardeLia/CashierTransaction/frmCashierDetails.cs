@@ -1201,7 +1201,7 @@ namespace GardeLia
 
             e.Graphics.DrawString("From Date:" + dtpFrom.Value.ToString("dd/MM/yyyy"), FontCompanyInfo, Brushes.Black, 40, yline + 50);
             e.Graphics.DrawString("To Date:" + dtpTo.Value.ToString("dd/MM/yyyy"), FontCompanyInfo, Brushes.Black, 40, yline + 70);
-            e.Graphics.DrawString("Daily Sales Records", FontTill, Brushes.Black, (e.PageBounds.Width - e.Graphics.MeasureString("Till Sales Records", FontTill).Width) / 2, yline + 55);
+            e.Graphics.DrawString("Daily Sales Records", FontTill, Brushes.Black, (e.PageBounds.Width - e.Graphics.MeasureString("Daily Sales Records", FontTill).Width) / 2, yline + 55);
             yline = yline + 100;
 
             e.Graphics.DrawString("Date", Font8pt, Brushes.Black, x, yline);
@@ -1326,7 +1326,7 @@ namespace GardeLia
 
                 gfx.DrawString("From Date:" + dtpFrom.Value.ToString("dd/MM/yyyy"), FontCompanyInfo, XBrushes.Black, xpoint * 0.72, (yline + 50)*0.72);
                 gfx.DrawString("To Date:" + dtpTo.Value.ToString("dd/MM/yyyy"), FontCompanyInfo, XBrushes.Black, xpoint * 0.72, (yline + 70) * 0.72);
-                gfx.DrawString("Daily Sales Records", FontTill, XBrushes.Black, (width - gfx.MeasureString("Till Sales Records", FontTill).Width) / 2, (yline + 55) * 0.72);
+                gfx.DrawString("Daily Sales Records", FontTill, XBrushes.Black, (width - gfx.MeasureString("Daily Sales Records", FontTill).Width) / 2, (yline + 55) * 0.72);
                 yline = yline + 100;
                 
                 gfx.DrawString("Date", Font8pt, XBrushes.Black, xpoint * 0.72, yline * 0.72);
@@ -1569,7 +1569,7 @@ namespace GardeLia
 
             g.DrawString("From Date:" + dtpFrom.Value.ToString("dd/MM/yyyy"), FontCompanyInfo, Brushes.Black, 40, yline + 50);
             g.DrawString("To Date:" + dtpTo.Value.ToString("dd/MM/yyyy"), FontCompanyInfo, Brushes.Black, 40, yline + 70);
-            g.DrawString("Daily Sales Records", FontTill, Brushes.Black, (pageBounds.Width - g.MeasureString("Till Sales Records", FontTill).Width) / 2, yline + 55);
+            g.DrawString("Daily Sales Records", FontTill, Brushes.Black, (pageBounds.Width - g.MeasureString("Daily Sales Records", FontTill).Width) / 2, yline + 55);
             yline = yline + 100;
 
             g.DrawString("Date", Font8pt, Brushes.Black, x, yline);

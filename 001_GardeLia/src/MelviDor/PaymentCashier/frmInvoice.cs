@@ -1031,7 +1031,7 @@ private void btnBarCode_Click(object sender, EventArgs e)
                 result = "INV0001";
                 if (pref.Count() > 0)
                 {
-                    int i = (int.Parse(pref.First().InoviceNo.Remove(0, 3)));
+                    int i = pref.ToList().Max(s => int.Parse(s.InoviceNo.Remove(0, 3)));
                     i++;
                     result = "INV" + i.ToString("D4");
                 }
@@ -1045,7 +1045,7 @@ private void btnBarCode_Click(object sender, EventArgs e)
                 result = "CRV0001";
                 if (pref.Count() > 0)
                 {
-                    int i = (int.Parse(pref.First().InoviceNo.Remove(0, 3)));
+                    int i = pref.ToList().Max(s => int.Parse(s.InoviceNo.Remove(0, 3)));
                     i++;
                     result = "CRV" + i.ToString("D4");
                 }

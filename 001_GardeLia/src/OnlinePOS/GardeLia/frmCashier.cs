@@ -800,6 +800,7 @@ namespace GardeLia
                     }
                     catch
                     {
+                        picQRFilePath = cashier.QRPath;
                     }
                 }
             }
@@ -871,7 +872,7 @@ namespace GardeLia
                 Change = Microsoft.VisualBasic.Interaction.InputBox("Price", "Price : ", txtUnitPrice.Text);
                 if (Change == "")
                 {
-                    Change = "0";
+                    Change = txtUnitPrice.Text;
                 }
 
                 NewRicePrice = float.Parse(Change);
@@ -1509,7 +1510,9 @@ namespace GardeLia
             if (file.ShowDialog() == DialogResult.OK)
             {
                 string FilePath = file.FileName;
+                Image previous = picQR.Image;
                 picQR.Image = Image.FromFile(FilePath);
+                previous?.Dispose();
                 picQRFilePath = FilePath;
             }
         }
@@ -1547,6 +1550,8 @@ namespace GardeLia
                     if (Cashier.Count() > 0)
                     {
                         InvoiceNo = Input;
+                        ListViewItem[] basket = lsvInvoiceItems.Items.Cast<ListViewItem>().ToArray();
+                        DateTime saleDate = dtpDate.Value;
 
                         lsvInvoiceItems.Items.Clear();
                         dtpDate.Value = Cashier.First().InvoiceDate;
@@ -1580,6 +1585,10 @@ namespace GardeLia
                         }
 
                         PrintInvoice("Re-Print", printer);
+                        lsvInvoiceItems.Items.Clear();
+                        lsvInvoiceItems.Items.AddRange(basket);
+                        dtpDate.Value = saleDate;
+                        Cal();
                     }
                 }
                 catch

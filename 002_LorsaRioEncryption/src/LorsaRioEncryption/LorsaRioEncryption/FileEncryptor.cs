@@ -197,8 +197,8 @@ namespace LorsaRio
                 byte[] iv = new byte[aes.BlockSize / 8]; // IV size for AES block size
 
                 // Read salt and then IV from the encrypted file header
-                int saltBytesRead = encryptedFileStream.Read(trashSalt, 0, salt.Length);
-                if (saltBytesRead != salt.Length)
+                int saltBytesRead = encryptedFileStream.Read(trashSalt, 0, trashSalt.Length);
+                if (saltBytesRead != trashSalt.Length)
                     throw new InvalidDataException("Could not read enough salt bytes from the encrypted file. File might be corrupted or not properly encrypted.");
 
                 int ivBytesRead = encryptedFileStream.Read(iv, 0, iv.Length);
@@ -299,6 +299,7 @@ namespace LorsaRio
                 }
             }
             // resultStream is NOT disposed here, it's returned to the caller for them to manage!
+            resultStream.Position = 0;
             return resultStream;
         }
 

@@ -17,7 +17,7 @@ namespace LorsaRio.Properties {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
         [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db-server.example\\SQLEXPRESS;Initial Catalog=SimplePOS;User ID=posuser;Password" +
-            "=<password>;Connect Timeout=30;Encrypt=True;TrustServerCertificate=True")]
+            "=<password>;Connect Timeout=30;Encrypt=True;TrustServerCertificate=False")]
         public string SimplePOSConnectionString {
             get {
                 return ((string)(this["SimplePOSConnectionString"]));
@@ -28,7 +28,7 @@ namespace LorsaRio.Properties {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
         [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db-server.example\\SQLEXPRESS;Initial Catalog=SimplePOS;User ID=posuser;Connect " +
-            "Timeout=30;Encrypt=True;TrustServerCertificate=True")]
+            "Timeout=30;Encrypt=True;TrustServerCertificate=False")]
         public string SimplePOSConnectionString1 {
             get {
                 return ((string)(this["SimplePOSConnectionString1"]));
