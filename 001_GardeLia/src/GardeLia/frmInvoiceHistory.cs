@@ -1041,8 +1041,6 @@ namespace GardeLia
 				lsvItem.Items.Clear();
 				double tot = 0.0;
 				double totext = 0.0;
-				double totalm = 0.0;
-				double totalextm = 0.0;
 				string veryInvoiceNo = "INV0000";
 				string veryCreditNo = "CRV0000";
 				DateTime ts = dtpTo.Value;
@@ -1105,37 +1103,19 @@ namespace GardeLia
 						lvi.SubItems.Add((iv.Total.Value - iv.TotalExVAT.Value).ToString("F2"));
 						lvi.SubItems.Add(iv.Total.Value.ToString("F2"));
 						lsvItem.Items.Add(lvi);
-						if (iv.Total.Value >= 0f)
-						{
-							tot += (double)iv.Total.Value;
-							totext += (double)iv.TotalExVAT.Value;
-						}
-						else
-						{
-							totalm += (double)iv.Total.Value;
-							totalextm += (double)iv.TotalExVAT.Value;
-						}
+						tot += (double)iv.Total.Value;
+						totext += (double)iv.TotalExVAT.Value;
 					}
-					var Det = from k in db.CashierDetails
-							  where k.InvoiceDate >= DateFrom & k.InvoiceDate < DateTo & k.ProductCode == "Completed"
-							  orderby k.InoviceNo
-							  select k;
-					totaltill = 0.0;
-					foreach (CashierDetail de in Det)
-					{
-						totaltill += de.Total;
-					}
-					totaltillext = double.Parse((totaltill / (1.0 + VAT)).ToString("F2"));
-					totaltillvat = totaltill - totaltillext;
 				}
 				lblTotal.Text = tot.ToString("F2");
 				lblVAT.Text = (tot - totext).ToString("F2");
 				lblNett.Text = totext.ToString("F2");
-				lblTotalM.Text = totalm.ToString("F2");
-				lblVATM.Text = (totalm - totalextm).ToString("F2");
-				lblNetm.Text = totalextm.ToString("F2");
 				lsvitem_Background();
 				db.SubmitChanges();
+				if (rdoDate.Checked)
+				{
+					btnGo_Click(e, e);
+				}
 			}
 			catch
 			{
