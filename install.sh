@@ -34,6 +34,6 @@ pg_ctlcluster 15 main start > /dev/null 2>&1 || true
 for i in $(seq 1 30); do pg_isready -q -h 127.0.0.1 && break; sleep 1; done
 su postgres -c "psql -q -c \"CREATE ROLE pos LOGIN PASSWORD 'pos'\"" 2> /dev/null || true
 su postgres -c "createdb -O pos simplepos" 2> /dev/null || true
-PGPASSWORD=pos psql -q -h 127.0.0.1 -U pos -d simplepos -f 002_LorsaRioEncryption/src/labrary/DataClassesPOS.sql
+PGPASSWORD=pos psql -q -h 127.0.0.1 -U pos -d simplepos -f LorsaRio/DataClassesPOS.sql
 
 dotnet restore tests/GardeLia.Tests
