@@ -2508,7 +2508,7 @@ namespace GardeLia
                 }
             }
 
-            public bool CheckFileExsit()
+            public bool CheckFileExists()
             {
                 return File.Exists(_filePath);
             }

@@ -59,7 +59,7 @@ namespace LorsaRio
             Console.WriteLine($"File encrypted successfully to: {encryptedFilePath}");
         }
 
-        // New: Withholding upload functionality. Encrypts a stream and saves it to a file with a specified password - takes in a salt.
+        // Encrypts a stream and saves it to a file with a specified password - takes in a salt.
         public void EncryptFile(Stream unencryptedStream, string encryptedFilePath, string password, byte[] salt)
         {
             if (unencryptedStream == null)
@@ -93,8 +93,8 @@ namespace LorsaRio
                 aes.GenerateIV(); // Use a fresh IV for each encryption operation
 
                 // Write random filler bytes in place of the salt, then the IV, to the file *at the beginning*.
-                byte[] iv = FileEncryptor.GenerateRandomSalt(16);
-                fileStream.Write(iv, 0, iv.Length);
+                byte[] filler = GenerateRandomSalt(16);
+                fileStream.Write(filler, 0, filler.Length);
                 fileStream.Write(aes.IV, 0, aes.IV.Length); // Store IV with encrypted data
 
                 // Set up cryptographic stream for encryption
@@ -172,7 +172,7 @@ namespace LorsaRio
             Console.WriteLine($"File decrypted successfully to: {decryptedFilePath}");
         }
 
-        // New: Decrypts an encrypted file and saves the decrypted content to a specified file - takes in Salt.
+        // Decrypts an encrypted file and saves the decrypted content to a specified file - takes in Salt.
         public void DecryptFile(string encryptedFilePath, string decryptedFilePath, string password, byte[] salt)
         {
             // Validate input parameters
@@ -281,20 +281,17 @@ namespace LorsaRio
                 // Set up cryptographic stream for decryption
                 ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
 
-                using (MemoryStream decryptedDataStream = new MemoryStream())
+                using (CryptoStream cryptoStream = new CryptoStream(resultStream, decryptor, CryptoStreamMode.Write, true)) // LeaveOpen = true
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream(resultStream, decryptor, CryptoStreamMode.Write, true)) // LeaveOpen = true
+                    try
                     {
-                        try
-                        {
-                            // Copy directly from the encrypted file stream to the crypto stream writing to resultStream
-                            encryptedFileStream.CopyTo(cryptoStream);
-                            cryptoStream.FlushFinalBlock(); // Ensure all decrypted data is written to resultStream
-                        }
-                        catch (CryptographicException ex)
-                        {
-                            throw new CryptographicException("Decryption failed. Password might be incorrect or file is corrupted.",ex);
-                        }
+                        // Copy directly from the encrypted file stream to the crypto stream writing to resultStream
+                        encryptedFileStream.CopyTo(cryptoStream);
+                        cryptoStream.FlushFinalBlock(); // Ensure all decrypted data is written to resultStream
+                    }
+                    catch (CryptographicException ex)
+                    {
+                        throw new CryptographicException("Decryption failed. Password might be incorrect or file is corrupted.",ex);
                     }
                 }
             }
@@ -303,7 +300,7 @@ namespace LorsaRio
             return resultStream;
         }
 
-        // New: Decrypts an encrypted file and returns the decrypted content as a MemoryStream - Takes in salt.
+        // Decrypts an encrypted file and returns the decrypted content as a MemoryStream - Takes in salt.
         public MemoryStream DecryptFileStream(string encryptedFilePath, string password, byte[] salt)
         {
             MemoryStream resultStream = new MemoryStream(); // Create the MemoryStream to hold decrypted data
@@ -347,20 +344,17 @@ namespace LorsaRio
                 // Set up cryptographic stream for decryption
                 ICryptoTransform decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
 
-                using (MemoryStream decryptedDataStream = new MemoryStream())
+                using (CryptoStream cryptoStream = new CryptoStream(resultStream, decryptor, CryptoStreamMode.Write, true)) // LeaveOpen = true
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream(resultStream, decryptor, CryptoStreamMode.Write, true)) // LeaveOpen = true
+                    try
                     {
-                        try
-                        {
-                            // Copy directly from the encrypted file stream to the crypto stream writing to resultStream
-                            encryptedFileStream.CopyTo(cryptoStream);
-                            cryptoStream.FlushFinalBlock(); // Ensure all decrypted data is written to resultStream
-                        }
-                        catch (CryptographicException ex)
-                        {
-                            throw new CryptographicException("Decryption failed. Password might be incorrect or file is corrupted.", ex);
-                        }
+                        // Copy directly from the encrypted file stream to the crypto stream writing to resultStream
+                        encryptedFileStream.CopyTo(cryptoStream);
+                        cryptoStream.FlushFinalBlock(); // Ensure all decrypted data is written to resultStream
+                    }
+                    catch (CryptographicException ex)
+                    {
+                        throw new CryptographicException("Decryption failed. Password might be incorrect or file is corrupted.", ex);
                     }
                 }
             }
@@ -393,9 +387,7 @@ namespace LorsaRio
 
         public static byte[] loadSalt(string saltFilePath)
         {
-            byte[] salt = File.ReadAllBytes(saltFilePath);
-
-            return salt;
+            return File.ReadAllBytes(saltFilePath);
         }
 
         public static void DownloadSalt(string encryptedFileName, byte[] Salt)
@@ -408,20 +400,13 @@ namespace LorsaRio
 
         public static string ConvertString(byte[] input)
         {
-            // Specify the encoding for the conversion (e.g., UTF-8)
-            System.Text.Encoding encoding = System.Text.Encoding.UTF8;
-            // Convert the byte array to a string
-            string convertedString = encoding.GetString(input);
-
-            return convertedString;
+            // Convert the byte array to a string (UTF-8)
+            return Encoding.UTF8.GetString(input);
         }
 
         public static byte[] ConvertByte(string input)
         {
-            System.Text.Encoding encoding = System.Text.Encoding.UTF8;
-            byte[] convertedString = encoding.GetBytes(input);
-
-            return convertedString;
+            return Encoding.UTF8.GetBytes(input);
         }
 
 

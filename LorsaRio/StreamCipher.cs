@@ -19,7 +19,7 @@ namespace LorsaRio
         /// </summary>
         /// <param name="length">The desired salt length in bytes (defaults to 16).</param>
         /// <returns>A new random byte array for use as a salt.</returns>
-        public static byte[] GenerateRandomSalt(int length = 16)
+        public static byte[] GenerateRandomSalt(int length = SaltLength)
         {
             using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
             {

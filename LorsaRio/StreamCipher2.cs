@@ -12,7 +12,7 @@ namespace LorsaRio
 
         private HashAlgorithmName Pbkdf2HashAlgorithm = HashAlgorithmName.SHA256;
 
-        public static byte[] GenerateRandomSalt(int length = 16)
+        public static byte[] GenerateRandomSalt(int length = SaltLength)
         {
             using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())
             {

@@ -54,7 +54,7 @@ namespace LorsaRio
                     CashID = (int)e.Attribute("CashID"),
                     DateandTime = (DateTime)e.Element("DateandTime"),
                     CashType = (string)e.Element("CashType"),
-                    Amount = (float)(float)e.Element("Amount"),
+                    Amount = (float)e.Element("Amount"),
                     Note = (string)e.Element("Note"),
                     DocNo = (string)e.Element("DocNo"),
                     TransactionType = (string)e.Element("TransactionType")
@@ -62,7 +62,7 @@ namespace LorsaRio
                 .ToList();
         }
 
-        public IEnumerable<DatabaseModel.XML_Cash> SearchTranssactopnType(string input)
+        public IEnumerable<DatabaseModel.XML_Cash> SearchTransactionType(string input)
         {
             return _document.Root.Elements("Cash")
                 .Select(e => new DatabaseModel.XML_Cash
@@ -70,7 +70,7 @@ namespace LorsaRio
                     CashID = (int)e.Attribute("CashID"),
                     DateandTime = (DateTime)e.Element("DateandTime"),
                     CashType = (string)e.Element("CashType"),
-                    Amount = (float)(float)e.Element("Amount"),
+                    Amount = (float)e.Element("Amount"),
                     Note = (string)e.Element("Note"),
                     DocNo = (string)e.Element("DocNo"),
                     TransactionType = (string)e.Element("TransactionType")
@@ -100,7 +100,6 @@ namespace LorsaRio
 
         public Cash ConvertCash(DatabaseModel.XML_Cash input)
         {
-            Cash result = new Cash();
             Cash cash = new Cash
             {
                 CashID = input.CashID,
@@ -110,8 +109,7 @@ namespace LorsaRio
                 DateandTime = input.DateandTime,
                 DocNo = input.DocNo
             };
-            result = cash;
-            return result;
+            return cash;
         }
 
         public List<DatabaseModel.XML_Cash> Convert_XML_Cash(IEnumerable<Cash> input)
@@ -143,7 +141,7 @@ namespace LorsaRio
                     CashID = (int)e.Attribute("CashID"),
                     CashType = (string)e.Element("CashType"),
                     DateandTime = (DateTime)e.Element("DateandTime"),
-                    Amount = (float)(float)e.Element("Amount"),
+                    Amount = (float)e.Element("Amount"),
                     Note = (string)e.Element("Note"),
                     DocNo = (string)e.Element("DocNo"),
                     TransactionType = (string)e.Element("TransactionType")
@@ -194,7 +192,7 @@ namespace LorsaRio
             }
         }
 
-        public bool CheckFileExsit() {
+        public bool CheckFileExists() {
             return File.Exists(_filePath);
         }
 

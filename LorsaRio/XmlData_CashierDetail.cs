@@ -27,11 +27,9 @@ namespace LorsaRio
         {
             if (File.Exists(_filePath))
             {
-                string decryptedFilePath = _filePath;
-
                 FileEncryptor encryptor = new FileEncryptor();
-                var x = encryptor.DecryptFileStream(decryptedFilePath, Password, Salt);
-                _document = XDocument.Load(x);
+                MemoryStream decryptedData = encryptor.DecryptFileStream(_filePath, Password, Salt);
+                _document = XDocument.Load(decryptedData);
             }
             else
             {
@@ -116,7 +114,7 @@ namespace LorsaRio
 
         }
 
-        public IEnumerable<XML_CashierDetail> SearchTranssactopnType(string input)
+        public IEnumerable<XML_CashierDetail> SearchTransactionType(string input)
         {
 
             return _document.Root.Elements("CashierDetail").Select(e => new XML_CashierDetail
@@ -184,8 +182,6 @@ namespace LorsaRio
 
         public CashierDetail ConvertCashierDetail(XML_CashierDetail input)
         {
-            CashierDetail ReturnCashierDetail = new CashierDetail();
-
             CashierDetail NewCashierDetail = new CashierDetail
             {
                 CashierDetailsID = input.CashierDetailsID,
@@ -200,9 +196,7 @@ namespace LorsaRio
                 Total = input.Total
             };
 
-            ReturnCashierDetail = NewCashierDetail;
-
-            return ReturnCashierDetail;
+            return NewCashierDetail;
         }
 
         public List<XML_CashierDetail> Convert_XML_CashierDetails(IEnumerable<CashierDetail> input)
@@ -353,17 +347,17 @@ namespace LorsaRio
                 File.Delete(_filePath);
         }
 
-        public bool CheckFileExsit()
+        public bool CheckFileExists()
         {
             return File.Exists(_filePath);
         }
 
         public bool CheckFileCleared()
         {
-            XElement settingsElement = _document.Root.Elements("CashierDetail")
+            XElement changedElement = _document.Root.Elements("CashierDetail")
                     .FirstOrDefault(e => (string)e.Element("TransactionType") == "ADD" || (string)e.Element("TransactionType") == "DELETE" || (string)e.Element("TransactionType") == "UPDATE");
 
-            if (settingsElement == null)
+            if (changedElement == null)
             {
                 return true;
             }

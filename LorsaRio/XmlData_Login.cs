@@ -139,7 +139,7 @@ namespace LorsaRio
             }
         }
 
-        public bool CheckFileExsit() {
+        public bool CheckFileExists() {
             return File.Exists(_filePath);
         }
 

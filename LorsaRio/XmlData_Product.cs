@@ -210,8 +210,7 @@ namespace LorsaRio
 
         public Product ConvertProduct(XML_Product input)
         {
-            Product output = new Product();
-            output = new Product
+            Product output = new Product
             {
                 ProductID = input.ProductID,
                 ProductCode = input.ProductCode,
@@ -461,7 +460,7 @@ namespace LorsaRio
         }
 
 
-        public bool CheckFileExsit()
+        public bool CheckFileExists()
         {
             return File.Exists(_filePath);
         }
@@ -470,13 +469,13 @@ namespace LorsaRio
         public bool CheckFileCleared()
         {
             // Find a record with TransactionType equal to "ADD", "DELETE" or "UPDATE"
-            XElement lastRecord = 
+            XElement changedRecord = 
                 _document.Root.Elements("Product")
                 
                  .FirstOrDefault(e => ((string)e.Element("TransactionType") == "ADD" || (string)e.Element("TransactionType") == "DELETE") || (string)e.Element("TransactionType") == "UPDATE");
 
             // If there are no records with the specified transaction types, return true
-            if (lastRecord == null)
+            if (changedRecord == null)
             {
                 return true;
             }

@@ -25,13 +25,13 @@ namespace LorsaRio
             else
             {
                 _document = new XDocument(new XElement("DataSetting"));
-                var cashElement = new XElement("DataSetting",
+                var settingElement = new XElement("DataSetting",
                     new XElement("Datapath", "Default"),
                     new XElement("PreviousDatapath", "Default"),
                     new XElement("Currency", "R")
                 );
 
-                _document.Root.Add(cashElement);
+                _document.Root.Add(settingElement);
                 _document.Save(_filePath);
             }
         }
@@ -80,7 +80,7 @@ namespace LorsaRio
                 File.Delete(_filePath);
             }
         }
-        public bool CheckFileExsit()
+        public bool CheckFileExists()
         {
             return File.Exists(_filePath);
         }

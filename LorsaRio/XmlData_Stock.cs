@@ -28,14 +28,14 @@ namespace LorsaRio
         {
             if (File.Exists(_filePath))
             {
-                FileEncryptor FEN_OBJ = new FileEncryptor();
-                MemoryStream memoryStream = FEN_OBJ.DecryptFileStream(_filePath, Password, Salt);
+                FileEncryptor fileEncryptor = new FileEncryptor();
+                MemoryStream memoryStream = fileEncryptor.DecryptFileStream(_filePath, Password, Salt);
 
                 _document = XDocument.Load(memoryStream);
             }
             else
             {
-                FileEncryptor FEN_OBJ = new FileEncryptor();
+                FileEncryptor fileEncryptor = new FileEncryptor();
                 // Create a new document if the XML file doesn't exist
                 _document = new XDocument(
                 new XElement("Stock"));
@@ -43,7 +43,7 @@ namespace LorsaRio
 
                 _document.Save(memoryStream);
 
-                FEN_OBJ.EncryptFile(memoryStream, _filePath, Password, Salt);
+                fileEncryptor.EncryptFile(memoryStream, _filePath, Password, Salt);
             }
         }
 
@@ -51,10 +51,10 @@ namespace LorsaRio
         private void SaveDocument()
         {
             MemoryStream memoryStream = new MemoryStream();
-            FileEncryptor FEN_OBJ = new FileEncryptor();
+            FileEncryptor fileEncryptor = new FileEncryptor();
             _document.Save(memoryStream);
 
-            FEN_OBJ.EncryptFile(memoryStream, _filePath, Password, Salt);
+            fileEncryptor.EncryptFile(memoryStream, _filePath, Password, Salt);
 
         }
 
@@ -136,17 +136,17 @@ namespace LorsaRio
         public List<Stock> ConvertStocks(IEnumerable<XML_Stock> input)
         {
             List<Stock> stocks = new List<Stock>();
-            foreach (XML_Stock Stocks in input)
+            foreach (XML_Stock item in input)
             {
                 Stock stock = new Stock
                 {
-                    ProductID = Stocks.ProductID,
-                    ProductCode = Stocks.ProductCode,
-                    Desp = Stocks.Desp,
-                    BarCode = Stocks.BarCode,
-                    SellingPrice = Stocks.SellingPrice,
-                    BuyingPrice = Stocks.BuyingPrice,
-                    QTY = Stocks.QTY
+                    ProductID = item.ProductID,
+                    ProductCode = item.ProductCode,
+                    Desp = item.Desp,
+                    BarCode = item.BarCode,
+                    SellingPrice = item.SellingPrice,
+                    BuyingPrice = item.BuyingPrice,
+                    QTY = item.QTY
                 };
                 stocks.Add(stock);
             }
@@ -156,8 +156,7 @@ namespace LorsaRio
         // Convert XML_Stock to Stock
         public Stock ConvertStock(XML_Stock input)
         {
-            Stock stock = new Stock();
-            stock = new Stock
+            Stock stock = new Stock
             {
                 ProductID = input.ProductID,
                 ProductCode = input.ProductCode,
@@ -174,17 +173,17 @@ namespace LorsaRio
         public List<XML_Stock> Convert_XML_Stocks(IEnumerable<Stock> input)
         {
             List<XML_Stock> stocks = new List<XML_Stock>();
-            foreach (Stock Stocks in input)
+            foreach (Stock item in input)
             {
                 XML_Stock stock = new XML_Stock
                 {
-                    ProductID = Stocks.ProductID,
-                    ProductCode = Stocks.ProductCode,
-                    Desp = Stocks.Desp,
-                    BarCode = Stocks.BarCode,
-                    SellingPrice = (float)Stocks.SellingPrice,
-                    BuyingPrice = (float)Stocks.BuyingPrice,
-                    QTY = (int)Stocks.QTY,
+                    ProductID = item.ProductID,
+                    ProductCode = item.ProductCode,
+                    Desp = item.Desp,
+                    BarCode = item.BarCode,
+                    SellingPrice = (float)item.SellingPrice,
+                    BuyingPrice = (float)item.BuyingPrice,
+                    QTY = (int)item.QTY,
                     TransactionType = ""
                 };
                 stocks.Add(stock);
@@ -219,11 +218,11 @@ namespace LorsaRio
                 throw new InvalidOperationException($"Product Code {stock.ProductCode} already exists.");
             }
 
-            XElement ExisitingStocks = _document.Root.Elements("Stock")
+            XElement deletedStock = _document.Root.Elements("Stock")
                .FirstOrDefault(e => (string)e.Element("ProductCode") == stock.ProductCode & (string)e.Element("TransactionType") == "DELETE");
-            if (ExisitingStocks != null)
+            if (deletedStock != null)
             {
-                ExisitingStocks.Remove();
+                deletedStock.Remove();
                 SaveDocument();
             }
             // Add the new Stock entry to the XML document
@@ -315,7 +314,7 @@ new XElement("TransactionType", "ADD"));
             }
         }
 
-        public Boolean CheckFileExsit()
+        public Boolean CheckFileExists()
         {
             return File.Exists(_filePath);
         }
@@ -323,12 +322,12 @@ new XElement("TransactionType", "ADD"));
         public Boolean CheckFileCleared()
         {
             // Filter elements based on critical attributes
-            var validElements = _document.Root.Elements("Stock")
+            var changedElement = _document.Root.Elements("Stock")
                 .FirstOrDefault(e => ((string)e.Element("TransactionType") == "ADD") ||
                                      ((string)e.Element("TransactionType") == "DELETE") ||
                                      ((string)e.Element("TransactionType") == "UPDATE"));
 
-            if (validElements == null) // If no Stock exist after filtering Stock cleared and return true
+            if (changedElement == null) // If no Stock exist after filtering Stock cleared and return true
             {
                 return true;
             }

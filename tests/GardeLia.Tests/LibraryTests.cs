@@ -97,7 +97,7 @@ namespace GardeLia.Tests
         {
             string folder = NewSaltedFolder();
             XmlData_Stock store = new XmlData_Stock(folder, "pw");
-            Assert.True(store.CheckFileExsit());
+            Assert.True(store.CheckFileExists());
             store.Add(new XML_Stock { ProductID = 1, ProductCode = "A1", Desp = "Apple Juice", BarCode = "600100", SellingPrice = 12.5f, BuyingPrice = 8f, QTY = 10 });
             store.Add(new XML_Stock { ProductID = 2, ProductCode = "B1", Desp = "Banana", BarCode = "600200", SellingPrice = 3f, BuyingPrice = 1f, QTY = 5 });
             Assert.Throws<InvalidOperationException>(() => store.Add(new XML_Stock { ProductCode = "A1", Desp = "again", BarCode = "" }));
@@ -123,7 +123,7 @@ namespace GardeLia.Tests
 
             var rows = store.Convert_XML_Stocks(store.ConvertStocks(store.GetAll()));
             store.DeleteFile();
-            Assert.False(store.CheckFileExsit());
+            Assert.False(store.CheckFileExists());
             store.AddAll(rows);
             Assert.True(store.CheckFileCleared());
             Assert.Equal(2, new XmlData_Stock(folder, "pw").GetAll().Count());
@@ -144,7 +144,7 @@ namespace GardeLia.Tests
             Assert.Equal("202612100002", store.SearchInvoiceNo("20261210").First().InoviceNo);
             Assert.Equal(2, store.SearchInvoiceDate(new DateTime(2026, 12, 10, 10, 0, 0), new DateTime(2026, 12, 10, 10, 1, 0)).Count());
             Assert.Empty(store.SearchInvoiceDate(new DateTime(2026, 12, 11), new DateTime(2026, 12, 12)));
-            Assert.Equal(2, store.SearchTranssactopnType("ADD").Count());
+            Assert.Equal(2, store.SearchTransactionType("ADD").Count());
             CashierDetail row = store.ConvertCashierDetails(store.SearchProductCode("P1")).Single();
             Assert.Equal(3.5f, row.Total);
             Assert.Equal("202612100002", store.Convert_XML_CashierDetails(new[] { row }).Single().InoviceNo);
@@ -168,7 +168,7 @@ namespace GardeLia.Tests
             XML_Cash cash = store.GetById("1");
             Assert.Equal("202612100001", cash.DocNo);
             Assert.Equal(20f, store.ConvertCash(cash).Amount);
-            Assert.Single(store.SearchTranssactopnType("ADD"));
+            Assert.Single(store.SearchTransactionType("ADD"));
             store.AddAll(store.Convert_XML_Cash(store.ConvertCashes(store.GetAll())));
             Assert.Equal(2, store.GetAll().Count());
             Assert.False(store.CheckFileCleared());
@@ -213,13 +213,13 @@ namespace GardeLia.Tests
         {
             string folder = NewFolder();
             frmSetting_Preset setting = new frmSetting_Preset(folder);
-            Assert.True(setting.CheckFileExsit());
+            Assert.True(setting.CheckFileExists());
             Assert.Equal("Default", setting.GetInfo().Datapath);
             Assert.Equal("R", setting.GetInfo().Currency);
             setting.Update(new DataSetting { Datapath = "/data", PreviousDatapath = "Default", Currency = "$" });
             Assert.Equal("$", new frmSetting_Preset(folder).GetInfo().Currency);
             setting.DeleteFile();
-            Assert.False(setting.CheckFileExsit());
+            Assert.False(setting.CheckFileExists());
         }
     }
 }
