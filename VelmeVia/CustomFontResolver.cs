@@ -73,7 +73,7 @@ namespace VelmeVia
 
             if (faceName.StartsWith("Arial#"))
             {
-                // 1) 캐시 확인
+                // 캐시 확인
                 if (!FontCache.ContainsKey(faceName))
                 {
                     string arialStyle = faceName.Split('#')[1];
@@ -103,14 +103,10 @@ namespace VelmeVia
             }
             else if (faceName.StartsWith("Courier#"))
             {
-                // 1) 캐시 확인
+                // 캐시 확인
                 if (!FontCache.ContainsKey(faceName))
                 {
-                    string courierStyle = faceName.Split('#')[1];
-
-                    string ttfName = "";
-
-                    ttfName = "cour.ttf";
+                    string ttfName = "cour.ttf";
 
                     string path = Path.Combine(
                         Environment.GetFolderPath(Environment.SpecialFolder.Fonts),
@@ -131,7 +127,7 @@ namespace VelmeVia
             }
             else if (faceName.StartsWith("CourierNew#"))
             {
-                // 1) 캐시 확인
+                // 캐시 확인
                 if (!FontCache.ContainsKey(faceName))
                 {
                     string courierStyle = faceName.Split('#')[1];
@@ -166,9 +162,7 @@ namespace VelmeVia
                 {
                    
 
-                    string ttfName = "";
-
-                    ttfName = "micross.ttf";
+                    string ttfName = "micross.ttf";
 
                     string path = Path.Combine(
                         Environment.GetFolderPath(Environment.SpecialFolder.Fonts),
@@ -193,9 +187,7 @@ namespace VelmeVia
                 {
 
 
-                    string ttfName = "";
-
-                    ttfName = "REFSAN.ttf";
+                    string ttfName = "REFSAN.ttf";
 
                     string path = Path.Combine(
                         Environment.GetFolderPath(Environment.SpecialFolder.Fonts),
@@ -216,7 +208,7 @@ namespace VelmeVia
             }
             else if (faceName.StartsWith("TimesNewRoman#"))
             {
-                // 1) 캐시 확인
+                // 캐시 확인
                 if (!FontCache.ContainsKey(faceName))
                 {
                     string timesStyle = faceName.Split('#')[1];

@@ -52,9 +52,7 @@ namespace VelmeVia
 
         public SizeF MeasureString(string text, Font font)
         {
-          System.Drawing.SizeF gg = _gdiGraphics.MeasureString(text, font);
-
-            return new SizeF { Width = gg.Width,Height=gg.Height };
+            return _gdiGraphics.MeasureString(text, font);
 
 
         }

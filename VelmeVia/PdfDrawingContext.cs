@@ -37,18 +37,18 @@ namespace VelmeVia
         }
         public void DrawRectangle(float x, float y, float width, float height)
         {
-            x *= (float)0.72;
-            y *= (float)0.72;
-            width *= (float)0.72;
-            height *= (float)0.72;
+            x *= 0.72f;
+            y *= 0.72f;
+            width *= 0.72f;
+            height *= 0.72f;
             XPen pen = new XPen(XColors.Black, 1);
             _pdfGraphics.DrawRectangle(pen, x, y, width, height);
         }
 
         public void DrawString(string text, string fontFamily, float fontSize, FontStyle style, float x, float y)
         {
-            x *= (float)0.72;
-            y *= (float)0.72;
+            x *= 0.72f;
+            y *= 0.72f;
             XFontStyleEx pdfStyle = ConvertFontStyleToXFontStyleEx(style);
             XFont font = new XFont(fontFamily, fontSize, pdfStyle);
             XSolidBrush brush = new XSolidBrush(XColors.Black);
@@ -59,7 +59,7 @@ namespace VelmeVia
             _pdfGraphics.Save();
 
 
-            bool applyItalicEffect = false;
+            bool applyBoldEffect = false;
             if (fontFamily.Equals("Courier", StringComparison.OrdinalIgnoreCase) ||
     fontFamily.Equals("Microsoft Sans Serif", StringComparison.OrdinalIgnoreCase) ||
     fontFamily.Equals("MS Reference Sans Serif", StringComparison.OrdinalIgnoreCase))
@@ -78,7 +78,7 @@ namespace VelmeVia
                     //둘레에 글씨를 썼다가 가운데 글씨를 쓰고, 늘림
 
                     _pdfGraphics.ScaleAtTransform(1.08, 1.00, new XPoint(x, y + topOffset));
-                    applyItalicEffect = true;
+                    applyBoldEffect = true;
                 }
 
             }
@@ -90,13 +90,12 @@ namespace VelmeVia
 
             // 텍스트에 줄바꿈이 있을 경우 개별 줄로 출력(옵션)
             string[] lines = text.Split(new string[] { "\n" }, StringSplitOptions.None);
-            XSize gg = _pdfGraphics.MeasureString("Sample", font);
-            double lineSpacing = gg.Height; // 폰트 높이
+            double lineSpacing = _pdfGraphics.MeasureString("Sample", font).Height; // 폰트 높이
 
             foreach (var line in lines)
             {
                 _pdfGraphics.DrawString(line, font, brush, x, yOffset);
-                if (applyItalicEffect)
+                if (applyBoldEffect)
                 {
                     _pdfGraphics.DrawString(line, font, brush, x + 0.2, yOffset);
                     _pdfGraphics.DrawString(line, font, brush, x - 0.2, yOffset);
@@ -113,9 +112,8 @@ namespace VelmeVia
 
         public void DrawString(string text, System.Drawing.Font font, Brush brush, float x, float y)
         {
-            x *= (float)0.72;
-            y *= (float)0.72;
-            XFontStyleEx pdfFontStyle = ConvertFontStyleToXFontStyleEx(font.Style);
+            x *= 0.72f;
+            y *= 0.72f;
             XFont pdfFont = ConvertXFont(font);
             XSolidBrush pdfBrush = ConvertToXSolidBrush(brush);
             // 글꼴 높이의 약 70% 정도를 오프셋으로 사용
@@ -123,13 +121,13 @@ namespace VelmeVia
             double topOffset = _pdfGraphics.MeasureString(text, pdfFont).Height * 0.72;
             _pdfGraphics.Save();
 
-            string ff = font.FontFamily.Name;
+            string fontFamily = font.FontFamily.Name;
 
             System.Drawing.FontStyle style = font.Style;
-            bool applyItalicEffect = false;
-            if (ff.Equals("Courier", StringComparison.OrdinalIgnoreCase) ||
-    ff.Equals("Microsoft Sans Serif", StringComparison.OrdinalIgnoreCase) ||
-    ff.Equals("MS Reference Sans Serif", StringComparison.OrdinalIgnoreCase))
+            bool applyBoldEffect = false;
+            if (fontFamily.Equals("Courier", StringComparison.OrdinalIgnoreCase) ||
+    fontFamily.Equals("Microsoft Sans Serif", StringComparison.OrdinalIgnoreCase) ||
+    fontFamily.Equals("MS Reference Sans Serif", StringComparison.OrdinalIgnoreCase))
             {
                 // Italic 스타일이면 텍스트를 10도 기울여서 그림
 
@@ -145,7 +143,7 @@ namespace VelmeVia
                     //둘레에 글씨를 썼다가 가운데 글씨를 쓰고, 늘림
 
                     _pdfGraphics.ScaleAtTransform(1.08, 1.00, new XPoint(x, y + topOffset));
-                    applyItalicEffect = true;
+                    applyBoldEffect = true;
 
 
 
@@ -161,13 +159,12 @@ namespace VelmeVia
 
             // 텍스트에 줄바꿈이 있을 경우 개별 줄로 출력(옵션)
             string[] lines = text.Split(new string[] { "\n" }, StringSplitOptions.None);
-            XSize gg = _pdfGraphics.MeasureString("Sample", pdfFont);
-            double lineSpacing = gg.Height; // 폰트 높이
+            double lineSpacing = _pdfGraphics.MeasureString("Sample", pdfFont).Height; // 폰트 높이
 
             foreach (var line in lines)
             {
                 _pdfGraphics.DrawString(line, pdfFont, pdfBrush, x, yOffset);
-                if (applyItalicEffect)
+                if (applyBoldEffect)
                 {
                     _pdfGraphics.DrawString(line, pdfFont, pdfBrush, x + 0.2, yOffset);
                     _pdfGraphics.DrawString(line, pdfFont, pdfBrush, x - 0.2, yOffset);
@@ -184,7 +181,7 @@ namespace VelmeVia
         {
 
 
-            float scale = (float)0.72;
+            float scale = 0.72f;
 
 
             var pdfPen = ConvertToXPen(pen);
@@ -194,18 +191,17 @@ namespace VelmeVia
         public void DrawImage(Bitmap image, RectangleF rectanglef)
         {
             var ximg = ConvertImageToXImage(image);
-            _pdfGraphics.DrawImage(ximg, (double)rectanglef.X * 0.72, (double)rectanglef.Y * 0.72, rectanglef.Width * 0.72, rectanglef.Height * 0.72);
+            _pdfGraphics.DrawImage(ximg, rectanglef.X * 0.72, rectanglef.Y * 0.72, rectanglef.Width * 0.72, rectanglef.Height * 0.72);
         }
 
         public SizeF MeasureString(string text, Font font)
         {
-            float scale = (float)0.72;
+            float scale = 0.72f;
 
             XFont pdfFont = ConvertXFont(font);
-            XSize gg = _pdfGraphics.MeasureString(text, pdfFont);
-            SizeF gn = new SizeF((float)gg.Width, (float)gg.Height);
+            XSize size = _pdfGraphics.MeasureString(text, pdfFont);
 
-            return new SizeF { Width = gn.Width / scale, Height = gn.Height / scale };
+            return new SizeF { Width = (float)size.Width / scale, Height = (float)size.Height / scale };
 
 
 
@@ -255,15 +251,15 @@ namespace VelmeVia
             string fontFamilyName = font.FontFamily.Name;
             double size = font.SizeInPoints;
 
-            XFontStyleEx pdfFitStyle = XFontStyleEx.Regular;
+            XFontStyleEx pdfStyle = XFontStyleEx.Regular;
             if (font.Bold)
-                pdfFitStyle |= XFontStyleEx.Bold;
+                pdfStyle |= XFontStyleEx.Bold;
             if (font.Italic)
-                pdfFitStyle |= XFontStyleEx.Italic;
+                pdfStyle |= XFontStyleEx.Italic;
 
             try
             {
-                XFont pdfFont = new XFont(fontFamilyName, size, pdfFitStyle);
+                XFont pdfFont = new XFont(fontFamilyName, size, pdfStyle);
                 return pdfFont;
             }
             catch (InvalidOperationException ex)
