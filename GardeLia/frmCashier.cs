@@ -857,7 +857,7 @@ namespace GardeLia
         {
             float UnitPrice = float.Parse(txtUnitPrice.Text);
             float Disc = 0;
-            float NewRicePrice = 0;
+            float NewPrice = 0;
 
             if (QTY == 0)
             {
@@ -868,20 +868,19 @@ namespace GardeLia
 
             if (chkPrice.Checked)
             {
-                string Change = "0";
-                Change = Microsoft.VisualBasic.Interaction.InputBox("Price", "Price : ", txtUnitPrice.Text);
+                string Change = Microsoft.VisualBasic.Interaction.InputBox("Price", "Price : ", txtUnitPrice.Text);
                 if (Change == "")
                 {
                     Change = txtUnitPrice.Text;
                 }
 
-                NewRicePrice = float.Parse(Change);
-                if (NewRicePrice < 0)
+                NewPrice = float.Parse(Change);
+                if (NewPrice < 0)
                 {
-                    NewRicePrice = 0;
+                    NewPrice = 0;
                 }
 
-                txtUnitPrice.Text = NewRicePrice.ToString("F2");
+                txtUnitPrice.Text = NewPrice.ToString("F2");
                 UnitPrice = float.Parse(txtUnitPrice.Text);
             }
 
@@ -1039,8 +1038,7 @@ namespace GardeLia
                 var result = MessageBox.Show("Do you want to save " + input + " invoice as file?", this.Text, MessageBoxButtons.YesNo);
                 if (result == DialogResult.Yes)
                 {
-                    PdfSharp.Pdf.PdfDocument document1 = new PdfSharp.Pdf.PdfDocument();
-                    document1 = pdf_PrinDocument();
+                    PdfSharp.Pdf.PdfDocument document1 = pdf_PrintDocument();
                     string PdfPath = "";
 
                     SaveFileDialog saveFileDialog = new SaveFileDialog();
@@ -1182,17 +1180,17 @@ namespace GardeLia
                 }
                else
                 {
-                    frmSearchResult frmRemark = new frmSearchResult();
+                    frmSearchResult frmSearchResult = new frmSearchResult();
                     for (int i = 0; i < selStock.Count(); i++)
                     {
-                        frmRemark.lsbList.Items.Add(selStock.Skip(i).First().ProductCode + " / " + selStock.Skip(i).First().SellingPrice.Value.ToString("F2") + " / " + selStock.Skip(i).First().Desp);
+                        frmSearchResult.lsbList.Items.Add(selStock.Skip(i).First().ProductCode + " / " + selStock.Skip(i).First().SellingPrice.Value.ToString("F2") + " / " + selStock.Skip(i).First().Desp);
                     }
                     if (selStock.Count() > 0)
                     {
-                        frmRemark.lsbList.SelectedIndex = 0;
+                        frmSearchResult.lsbList.SelectedIndex = 0;
                     }
-                    frmRemark.ShowDialog();
-                    var ind = frmRemark.lsbList.SelectedIndex;
+                    frmSearchResult.ShowDialog();
+                    var ind = frmSearchResult.lsbList.SelectedIndex;
                     if (ind >= 0)
                     {
                         txtProductCode.Text = selStock[ind].ProductCode;
@@ -1382,17 +1380,17 @@ namespace GardeLia
                 }
                 else
                 {
-                    frmSearchResult frmRemark = new frmSearchResult();
+                    frmSearchResult frmSearchResult = new frmSearchResult();
                     for (int i = 0; i < selStock.Count(); i++)
                     {
-                        frmRemark.lsbList.Items.Add(selStock.Skip(i).First().ProductCode + " / " + selStock.Skip(i).First().SellingPrice.Value.ToString("F2") + " / " + selStock.Skip(i).First().Desp);
+                        frmSearchResult.lsbList.Items.Add(selStock.Skip(i).First().ProductCode + " / " + selStock.Skip(i).First().SellingPrice.Value.ToString("F2") + " / " + selStock.Skip(i).First().Desp);
                     }
                     if (selStock.Count() > 0)
                     {
-                        frmRemark.lsbList.SelectedIndex = 0;
+                        frmSearchResult.lsbList.SelectedIndex = 0;
                     }
-                    frmRemark.ShowDialog();
-                    var ind = frmRemark.lsbList.SelectedIndex;
+                    frmSearchResult.ShowDialog();
+                    var ind = frmSearchResult.lsbList.SelectedIndex;
                     if (ind >= 0)
                     {
                         txtProductCode.Text = selStock[ind].ProductCode;
@@ -1458,17 +1456,17 @@ namespace GardeLia
                 }
                 else
                 {
-                    frmSearchResult frmRemark = new frmSearchResult();
+                    frmSearchResult frmSearchResult = new frmSearchResult();
                     for (int i = 0; i < selStock.Count(); i++)
                     {
-                        frmRemark.lsbList.Items.Add(selStock.Skip(i).First().ProductCode + " / " + selStock.Skip(i).First().SellingPrice.Value.ToString("F2") + " / " + selStock.Skip(i).First().Desp);
+                        frmSearchResult.lsbList.Items.Add(selStock.Skip(i).First().ProductCode + " / " + selStock.Skip(i).First().SellingPrice.Value.ToString("F2") + " / " + selStock.Skip(i).First().Desp);
                     }
                     if (selStock.Count() > 0)
                     {
-                        frmRemark.lsbList.SelectedIndex = 0;
+                        frmSearchResult.lsbList.SelectedIndex = 0;
                     }
-                    frmRemark.ShowDialog();
-                    var ind = frmRemark.lsbList.SelectedIndex;
+                    frmSearchResult.ShowDialog();
+                    var ind = frmSearchResult.lsbList.SelectedIndex;
                     if (ind >= 0)
                     {
                         txtProductCode.Text = selStock[ind].ProductCode;
@@ -1734,7 +1732,7 @@ namespace GardeLia
             }
         }
 
-        private PdfSharp.Pdf.PdfDocument pdf_PrinDocument()
+        private PdfSharp.Pdf.PdfDocument pdf_PrintDocument()
         {
             PdfSharp.Pdf.PdfDocument document = new PdfSharp.Pdf.PdfDocument();
             document.Info.Title = "Dream Simple POS";
@@ -1760,7 +1758,7 @@ namespace GardeLia
             float y = 0;
             float startx = 10;
             float endx = 30;
-            int PageNo;
+            int ItemNo;
             int ct = 0;
             int totalitem;
             float txtWidth;
@@ -1804,15 +1802,15 @@ namespace GardeLia
                 e.Graphics.DrawString(Company, fA12, Brushes.Black, ((e.PageBounds.Width - e.Graphics.MeasureString(Company, fA12).Width) / 2), y);
             }
 
-            string vatn = "";
-            string regg = "";
+            string regText = "";
+            string vatText = "";
             if (RegNo.Trim() != "")
             {
-                vatn = "Reg No: " + RegNo;
+                regText = "Reg No: " + RegNo;
             }
             if (VATNo.Trim() != "")
             {
-                regg = "VAT No: " + VATNo;
+                vatText = "VAT No: " + VATNo;
 
                 text = "TAX INVOICE";
                 e.Graphics.DrawString(text, fA12, Brushes.Black, ((e.PageBounds.Width - e.Graphics.MeasureString(text, fA12).Width) / 2), y + 70);
@@ -1823,9 +1821,9 @@ namespace GardeLia
                 e.Graphics.DrawString(text, fA12, Brushes.Black, ((e.PageBounds.Width - e.Graphics.MeasureString(text, fA12).Width) / 2), y + 70);
             }
 
-            e.Graphics.DrawString(vatn, fmonoNormal, Brushes.Black, startx, y + 30);
+            e.Graphics.DrawString(regText, fmonoNormal, Brushes.Black, startx, y + 30);
 
-            text = regg;
+            text = vatText;
 
             e.Graphics.DrawString(text, fmonoNormal, Brushes.Black, e.PageBounds.Width - endx - e.Graphics.MeasureString(text, fmonoNormal).Width, y + 30);
 
@@ -1848,12 +1846,12 @@ namespace GardeLia
             y += 20;
 
             totalitem = 0;
-            PageNo = 0;
+            ItemNo = 0;
             float textwidth = 90;
             ct = lsvInvoiceItems.Items.Count;
             for (int i = 0; i <= ct - 1; i++)
             {
-                PageNo = PageNo + 1;
+                ItemNo = ItemNo + 1;
                 float yheight = y;
                 txtWidth = e.Graphics.MeasureString(lsvInvoiceItems.Items[i].SubItems[1].Text.ToString(), fmonoNormal).Width;
                 if (txtWidth > textwidth)
@@ -1895,7 +1893,7 @@ namespace GardeLia
 
                 txtWidth = e.PageBounds.Width - endx - e.Graphics.MeasureString(double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text).ToString("F2"), fmonoNormal).Width;
                 e.Graphics.DrawString(double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text).ToString("F2"), fmonoNormal, Brushes.Black, txtWidth, (y + yheight) / 2);
-                e.Graphics.DrawString(PageNo.ToString("D2"), fmonoNormal, Brushes.Black, startx, (y + yheight) / 2);
+                e.Graphics.DrawString(ItemNo.ToString("D2"), fmonoNormal, Brushes.Black, startx, (y + yheight) / 2);
 
                 text = lsvInvoiceItems.Items[i].SubItems[0].Text;
                 float tp = 50;
@@ -1949,7 +1947,7 @@ namespace GardeLia
             float y = 0;
             float startx = 10;
             float endx = 30;
-            int PageNo;
+            int ItemNo;
             int ct = 0;
             int totalitem;
             float txtWidth;
@@ -1993,20 +1991,20 @@ namespace GardeLia
                 e.Graphics.DrawString(Company, fA12, Brushes.Black, ((e.PageBounds.Width - e.Graphics.MeasureString(Company, fA12).Width) / 2), y);
             }
 
-            string vatn = "";
-            string regg = "";
+            string regText = "";
+            string vatText = "";
             if (RegNo.Trim() != "")
             {
-                vatn = "Reg No: " + RegNo;
+                regText = "Reg No: " + RegNo;
             }
             if (VATNo.Trim() != "")
             {
-                regg = "VAT No: " + VATNo;
+                vatText = "VAT No: " + VATNo;
 
             }
-            e.Graphics.DrawString(vatn, fmonoNormal, Brushes.Black, startx, y + 30);
+            e.Graphics.DrawString(regText, fmonoNormal, Brushes.Black, startx, y + 30);
 
-            text = regg;
+            text = vatText;
 
             e.Graphics.DrawString(text, fmonoNormal, Brushes.Black, e.PageBounds.Width - endx - e.Graphics.MeasureString(text, fmonoNormal).Width, y + 30);
 
@@ -2032,12 +2030,12 @@ namespace GardeLia
             y += 20;
 
             totalitem = 0;
-            PageNo = 0;
+            ItemNo = 0;
             float textwidth = 90;
             ct = lsvInvoiceItems.Items.Count;
             for (int i = 0; i <= ct - 1; i++)
             {
-                PageNo = PageNo + 1;
+                ItemNo = ItemNo + 1;
                 float yheight = y;
                 txtWidth = e.Graphics.MeasureString(lsvInvoiceItems.Items[i].SubItems[1].Text.ToString(), fmonoNormal).Width;
                 if (txtWidth > textwidth)
@@ -2079,7 +2077,7 @@ namespace GardeLia
 
                 txtWidth = e.PageBounds.Width - endx - e.Graphics.MeasureString(double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text).ToString("F2"), fmonoNormal).Width;
                 e.Graphics.DrawString(double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text).ToString("F2"), fmonoNormal, Brushes.Black, txtWidth, (y + yheight) / 2);
-                e.Graphics.DrawString(PageNo.ToString("D2"), fmonoNormal, Brushes.Black, startx, (y + yheight) / 2);
+                e.Graphics.DrawString(ItemNo.ToString("D2"), fmonoNormal, Brushes.Black, startx, (y + yheight) / 2);
 
                 text = lsvInvoiceItems.Items[i].SubItems[0].Text;
                 float tp = 50;
@@ -2138,7 +2136,7 @@ namespace GardeLia
             float y = 0;
             float startx = 20;
             float endx = 45;
-            float pageY = 780;
+            float rightBorder = 780;
             int totalitem;
             float txtWidth;
             Font fArial = new Font("Arial", 15);
@@ -2243,11 +2241,11 @@ namespace GardeLia
 
 
             var Pen1 = new Pen(Color.Black, 1);
-            context.DrawLine(Pen1, startx, y - 5, pageY, y - 5);
-            context.DrawLine(Pen1, startx, y + 20, pageY, y + 20);
+            context.DrawLine(Pen1, startx, y - 5, rightBorder, y - 5);
+            context.DrawLine(Pen1, startx, y + 20, rightBorder, y + 20);
 
             context.DrawLine(Pen1, startx, y - 5, startx, y + 20);
-            context.DrawLine(Pen1, pageY, y - 5, pageY, y + 20);
+            context.DrawLine(Pen1, rightBorder, y - 5, rightBorder, y + 20);
 
             context.DrawLine(Pen1, 50, y - 5, 50, y + 20);
             context.DrawLine(Pen1, 150, y - 5, 150, y + 20);
@@ -2321,11 +2319,11 @@ namespace GardeLia
                     }
                     context.DrawString(text, fmonoNormal, Brushes.Black, 55, (y + yheight) / 2);
 
-                    context.DrawLine(Pen1, startx, yheight - 5, pageY, yheight - 5);
-                    context.DrawLine(Pen1, startx, y + 20, pageY, y + 20);
+                    context.DrawLine(Pen1, startx, yheight - 5, rightBorder, yheight - 5);
+                    context.DrawLine(Pen1, startx, y + 20, rightBorder, y + 20);
 
                     context.DrawLine(Pen1, startx, yheight - 5, startx, y + 20);
-                    context.DrawLine(Pen1, pageY, yheight - 5, pageY, y + 20);
+                    context.DrawLine(Pen1, rightBorder, yheight - 5, rightBorder, y + 20);
 
                     context.DrawLine(Pen1, 50, yheight - 5, 50, y + 20);
                     context.DrawLine(Pen1, 150, yheight - 5, 150, y + 20);
@@ -2355,12 +2353,12 @@ namespace GardeLia
                         }
 
                         y += 20;
-                        var S = float.Parse(lblTotal.Text) - float.Parse(txtTotalExcl.Text);
+                        var vatAmount = float.Parse(lblTotal.Text) - float.Parse(txtTotalExcl.Text);
                         if (VATNo.Trim() != "")
                         {
-                            txtWidth = pWidth - endx - context.MeasureString(S.ToString("F2"), fmonoNormal).Width;
+                            txtWidth = pWidth - endx - context.MeasureString(vatAmount.ToString("F2"), fmonoNormal).Width;
                             context.DrawString("VAT", fmonoNormal, Brushes.Black, 620, y);
-                            context.DrawString(S.ToString("F2"), fmonoNormal, Brushes.Black, txtWidth, y);
+                            context.DrawString(vatAmount.ToString("F2"), fmonoNormal, Brushes.Black, txtWidth, y);
                         }
                         y += 20;
                         txtWidth = pWidth - endx - context.MeasureString(lblTotal.Text.ToString(), fmonoNormal).Width;

@@ -42,7 +42,7 @@ namespace GardeLia
         internal DateTimePicker dtpTo;
         internal Label label6;
         internal DateTimePicker dtpFrom;
-        internal Button btnGo2;
+        internal Button btnGo;
         private ContextMenuStrip ctmMenu;
         private ToolStripMenuItem ctmEditDate;
         private ToolStripMenuItem ctmEditAmount;
@@ -126,7 +126,7 @@ namespace GardeLia
             this.dtpTo = new System.Windows.Forms.DateTimePicker();
             this.label6 = new System.Windows.Forms.Label();
             this.dtpFrom = new System.Windows.Forms.DateTimePicker();
-            this.btnGo2 = new System.Windows.Forms.Button();
+            this.btnGo = new System.Windows.Forms.Button();
             this.printDocument1 = new System.Drawing.Printing.PrintDocument();
             this.printPreviewDialog1 = new System.Windows.Forms.PrintPreviewDialog();
             this.printDialog1 = new System.Windows.Forms.PrintDialog();
@@ -393,16 +393,16 @@ namespace GardeLia
             this.dtpFrom.Size = new System.Drawing.Size(104, 26);
             this.dtpFrom.TabIndex = 117;
             // 
-            // btnGo2
+            // btnGo
             // 
-            this.btnGo2.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.btnGo2.Location = new System.Drawing.Point(429, 25);
-            this.btnGo2.Name = "btnGo2";
-            this.btnGo2.Size = new System.Drawing.Size(93, 26);
-            this.btnGo2.TabIndex = 121;
-            this.btnGo2.TabStop = false;
-            this.btnGo2.Text = "Go";
-            this.btnGo2.Click += new System.EventHandler(this.btnGo2_Click);
+            this.btnGo.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnGo.Location = new System.Drawing.Point(429, 25);
+            this.btnGo.Name = "btnGo";
+            this.btnGo.Size = new System.Drawing.Size(93, 26);
+            this.btnGo.TabIndex = 121;
+            this.btnGo.TabStop = false;
+            this.btnGo.Text = "Go";
+            this.btnGo.Click += new System.EventHandler(this.btnGo_Click);
             // 
             // printDocument1
             // 
@@ -439,7 +439,7 @@ namespace GardeLia
             this.groupBox1.Controls.Add(this.btnPrint);
             this.groupBox1.Controls.Add(this.btnPreview);
             this.groupBox1.Controls.Add(this.btnPDF);
-            this.groupBox1.Controls.Add(this.btnGo2);
+            this.groupBox1.Controls.Add(this.btnGo);
             this.groupBox1.Controls.Add(this.label5);
             this.groupBox1.Controls.Add(this.dtpTo);
             this.groupBox1.Controls.Add(this.label6);
@@ -527,7 +527,7 @@ namespace GardeLia
             this.Name = "frmCashierTransaction";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = " ";
-            this.Load += new System.EventHandler(this.frmCashierDetails_Load);
+            this.Load += new System.EventHandler(this.frmCashierTransaction_Load);
             this.ctmMenu.ResumeLayout(false);
             this.groupBox1.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -535,7 +535,7 @@ namespace GardeLia
 
         }
 
-        private void frmCashierDetails_Load(object sender, EventArgs e)
+        private void frmCashierTransaction_Load(object sender, EventArgs e)
         {
 
             lsvInvoiceItems.Items.Clear();
@@ -601,27 +601,27 @@ namespace GardeLia
 
             if (float.Parse(txtTotalAmount.Text)>=0)
             {
-                var invoiceNo = (from s in context.Invoices where SqlMethods.Like(s.InoviceNo, "INV%") orderby s.InoviceNo descending select s).FirstOrDefault();
+                var lastInvoice = (from s in context.Invoices where SqlMethods.Like(s.InoviceNo, "INV%") orderby s.InoviceNo descending select s).FirstOrDefault();
                 InvoiceNo = "INV0001";
-                if (invoiceNo != null)
+                if (lastInvoice != null)
                 {
 
-                    int invoic = int.Parse(invoiceNo.InoviceNo.Remove(0, 3));
+                    int number = int.Parse(lastInvoice.InoviceNo.Remove(0, 3));
                   
-                    invoic++;
-                    InvoiceNo = "INV" + invoic.ToString("D4");
+                    number++;
+                    InvoiceNo = "INV" + number.ToString("D4");
                 }
             } else
             {
-                var invoiceNo = (from s in context.Invoices where SqlMethods.Like(s.InoviceNo, "CRV%") orderby s.InoviceNo descending select s).FirstOrDefault();
+                var lastInvoice = (from s in context.Invoices where SqlMethods.Like(s.InoviceNo, "CRV%") orderby s.InoviceNo descending select s).FirstOrDefault();
                 InvoiceNo = "CRV0001";
-                if (invoiceNo != null)
+                if (lastInvoice != null)
                 {
 
-                    int invoic = int.Parse(invoiceNo.InoviceNo.Remove(0, 3));
+                    int number = int.Parse(lastInvoice.InoviceNo.Remove(0, 3));
 
-                    invoic++;
-                    InvoiceNo = "CRV" + invoic.ToString("D4");
+                    number++;
+                    InvoiceNo = "CRV" + number.ToString("D4");
                 }
             }
             return InvoiceNo;
@@ -702,7 +702,7 @@ namespace GardeLia
 
         }
 
-        private void btnGo2_Click(object sender, EventArgs e)
+        private void btnGo_Click(object sender, EventArgs e)
         {
 
             try
@@ -779,8 +779,7 @@ namespace GardeLia
 
                 if (queryitem.Count() == 1)
                 {
-                    string inputstring = "0";
-                    inputstring = "";
+                    string inputstring = "";
                     bool verify = false, issueflag = false;
                     do
                     {
@@ -802,7 +801,7 @@ namespace GardeLia
                             context.SubmitChanges();
                             MessageBox.Show("Changed", this.Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
                             lsvInvoiceItems.Items.Clear();
-                            btnGo2_Click(e, e);
+                            btnGo_Click(e, e);
                         }
                     }
                 }
@@ -825,8 +824,7 @@ namespace GardeLia
 
                 if (queryitem.Count() == 1)
                 {
-                    string inputstring = "0";
-                    inputstring = "";
+                    string inputstring = "";
                     bool verify = false, issueflag = false;
                     float total = 0;
                     do
@@ -849,7 +847,7 @@ namespace GardeLia
                             context.SubmitChanges();
                             MessageBox.Show("Changed", this.Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
                             lsvInvoiceItems.Items.Clear();
-                            btnGo2_Click(e, e);
+                            btnGo_Click(e, e);
                         }
                     }
                 }
@@ -903,7 +901,7 @@ namespace GardeLia
                         context.SubmitChanges();
                         MessageBox.Show("Deleted", Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
                         lsvInvoiceItems.Items.Clear();
-                        btnGo2_Click(e, e);
+                        btnGo_Click(e, e);
                     }
                 }
             }
@@ -1046,28 +1044,28 @@ namespace GardeLia
             yline = yline + ypoint/2;
                 y_startpoint = yline;
             Pen p = new Pen(Color.FromArgb(80, Color.DimGray), ypoint);
-                double totlafile = 0;
-                double totlataxfile = 0;
-                double totlanotaxfile = 0;
-                int kdline = lsvInvoiceItems.Items.Count;
+                double lineTotal = 0;
+                double lineExclVat = 0;
+                double lineVat = 0;
+                int lineCount = lsvInvoiceItems.Items.Count;
             int cz = 0;
-            for (int i = linenum; i < kdline; i++)
+            for (int i = linenum; i < lineCount; i++)
             {
                 if (e.HasMorePages == false)
                 {
                     cz++;
                     e.Graphics.DrawString(lsvInvoiceItems.Items[i].Text, FontCompanyInfo, Brushes.Black, Posdate, yline);
-                    totlafile = double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text);
-                    totlataxfile = totlafile / (1 + (double.Parse(txtVAT.Text) / 100));
-                    totlanotaxfile = totlafile - totlataxfile;
-                    ysum = e.Graphics.MeasureString(totlataxfile.ToString("F2"), FontCompanyInfo).Width;
-                    e.Graphics.DrawString(totlataxfile.ToString("F2"), FontCompanyInfo, Brushes.Black, Posdescription - ysum - gapsize, yline);
-                    ysum = e.Graphics.MeasureString(totlanotaxfile.ToString("F2"), FontCompanyInfo).Width;
-                    e.Graphics.DrawString(totlanotaxfile.ToString("F2"), FontCompanyInfo, Brushes.Black, Posquantity - ysum - gapsize + 10, yline);
-                    ysum = e.Graphics.MeasureString(totlafile.ToString("F2"), FontCompanyInfo).Width;
-                    e.Graphics.DrawString(totlafile.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamt - ysum - gapsize, yline);
-                    e.Graphics.DrawString(totlafile.ToString("F2"), FontCompanyInfo, Brushes.Black, Posvat - ysum - gapsize, yline);
-                    e.Graphics.DrawString(totlafile.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamtkd - ysum - gapsize, yline);
+                    lineTotal = double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text);
+                    lineExclVat = lineTotal / (1 + (double.Parse(txtVAT.Text) / 100));
+                    lineVat = lineTotal - lineExclVat;
+                    ysum = e.Graphics.MeasureString(lineExclVat.ToString("F2"), FontCompanyInfo).Width;
+                    e.Graphics.DrawString(lineExclVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posdescription - ysum - gapsize, yline);
+                    ysum = e.Graphics.MeasureString(lineVat.ToString("F2"), FontCompanyInfo).Width;
+                    e.Graphics.DrawString(lineVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posquantity - ysum - gapsize + 10, yline);
+                    ysum = e.Graphics.MeasureString(lineTotal.ToString("F2"), FontCompanyInfo).Width;
+                    e.Graphics.DrawString(lineTotal.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamt - ysum - gapsize, yline);
+                    e.Graphics.DrawString(lineTotal.ToString("F2"), FontCompanyInfo, Brushes.Black, Posvat - ysum - gapsize, yline);
+                    e.Graphics.DrawString(lineTotal.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamtkd - ysum - gapsize, yline);
                     e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posquantity + 20, yline);
                     e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posamt + 20, yline);
                     e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posvat + 20, yline);
@@ -1082,20 +1080,20 @@ namespace GardeLia
                     e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posrefmc, yline);
                     e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, PosCW + 20, yline);
                     yline = yline + ypoint;
-                    if ((i == (kdline - 1) & !(e.HasMorePages)))
+                    if ((i == (lineCount - 1) & !(e.HasMorePages)))
                     {
                         e.Graphics.DrawString("Ground Total ", FontCompanyInfo, Brushes.Black, Posdate, yline);
-                        double recee = double.Parse(txtTotalAmount.Text)- double.Parse(txtTotalVAT.Text);
-                        double recvat = double.Parse(txtTotalVAT.Text);
-                        double totrecv = double.Parse(txtTotalAmount.Text);
-                        ysum = e.Graphics.MeasureString(recee.ToString("F2"), FontCompanyInfo).Width;
-                        e.Graphics.DrawString(recee.ToString("F2"), FontCompanyInfo, Brushes.Black, Posdescription - ysum - gapsize, yline);
-                        ysum = e.Graphics.MeasureString(recvat.ToString("F2"), FontCompanyInfo).Width;
-                        e.Graphics.DrawString(recvat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posquantity - ysum - gapsize + 10, yline);
-                        ysum = e.Graphics.MeasureString(totrecv.ToString("F2"), FontCompanyInfo).Width;
-                        e.Graphics.DrawString(totrecv.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamt - ysum - gapsize, yline);
-                        e.Graphics.DrawString(totrecv.ToString("F2"), FontCompanyInfo, Brushes.Black, Posvat - ysum - gapsize, yline);
-                        e.Graphics.DrawString(totrecv.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamtkd - ysum - gapsize, yline);
+                        double totalExclVat = double.Parse(txtTotalAmount.Text)- double.Parse(txtTotalVAT.Text);
+                        double totalVat = double.Parse(txtTotalVAT.Text);
+                        double totalInclVat = double.Parse(txtTotalAmount.Text);
+                        ysum = e.Graphics.MeasureString(totalExclVat.ToString("F2"), FontCompanyInfo).Width;
+                        e.Graphics.DrawString(totalExclVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posdescription - ysum - gapsize, yline);
+                        ysum = e.Graphics.MeasureString(totalVat.ToString("F2"), FontCompanyInfo).Width;
+                        e.Graphics.DrawString(totalVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posquantity - ysum - gapsize + 10, yline);
+                        ysum = e.Graphics.MeasureString(totalInclVat.ToString("F2"), FontCompanyInfo).Width;
+                        e.Graphics.DrawString(totalInclVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamt - ysum - gapsize, yline);
+                        e.Graphics.DrawString(totalInclVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posvat - ysum - gapsize, yline);
+                        e.Graphics.DrawString(totalInclVat.ToString("F2"), FontCompanyInfo, Brushes.Black, Posamtkd - ysum - gapsize, yline);
                         e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posquantity + 20, yline);
                         e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posamt + 20, yline);
                         e.Graphics.DrawString("0.00", FontCompanyInfo, Brushes.Black, Posvat + 20, yline);
@@ -1162,7 +1160,7 @@ namespace GardeLia
             int forend = 1050;
             float yline = 40;
             float x = 20;
-            int kdline;
+            int lineCount;
 
             if (e.Graphics.MeasureString(Company, FontLowerHalf).Width > 200)
             { 
@@ -1214,8 +1212,8 @@ namespace GardeLia
             yline = yline + 20;
 
 
-            kdline = lsvInvoiceItems.Items.Count;
-            for (int i = linenum; i < kdline; i++)
+            lineCount = lsvInvoiceItems.Items.Count;
+            for (int i = linenum; i < lineCount; i++)
             {
                 if (e.HasMorePages == false)
                 {
@@ -1228,7 +1226,7 @@ namespace GardeLia
                     e.Graphics.DrawString(lsvInvoiceItems.Items[i].SubItems[6].Text, FontCompanyInfo, Brushes.Black, x+700, yline);
 
                     yline = yline + 15;
-                    if ((i == (kdline - 1) & !(e.HasMorePages)))
+                    if ((i == (lineCount - 1) & !(e.HasMorePages)))
                     {
 
                         yline = 1090;
@@ -1287,7 +1285,7 @@ namespace GardeLia
                 double xpoint = 20 * 0.72;
                 double width = page.Width.Point;
 
-                int kdline;
+                int lineCount;
                 if (gfx.MeasureString(Company, FontLowerHalf).Width > 144)
                 {
 
@@ -1339,8 +1337,8 @@ namespace GardeLia
                 yline = yline + 20;
 
 
-                kdline = lsvInvoiceItems.Items.Count;
-                for (int i = linenum; i < kdline; i++)
+                lineCount = lsvInvoiceItems.Items.Count;
+                for (int i = linenum; i < lineCount; i++)
                 {
                     if (hasmorepages == false)
                     {
@@ -1353,7 +1351,7 @@ namespace GardeLia
                         gfx.DrawString(lsvInvoiceItems.Items[i].SubItems[6].Text, FontCompanyInfo, XBrushes.Black, (xpoint + 700) * 0.72, yline * 0.72);
 
                         yline = yline + 15;
-                        if ((i == (kdline - 1) & !(hasmorepages)))
+                        if ((i == (lineCount - 1) & !(hasmorepages)))
                         {
 
                             yline = 1090;
@@ -1427,8 +1425,7 @@ namespace GardeLia
  
         private void btnPDF_Click(object sender, EventArgs e)
         {
-            PdfDocument pdf = new PdfDocument();
-            pdf = pdf_PrintDailyList();
+            PdfDocument pdf = pdf_PrintDailyList();
             string path = @"";
             SaveFileDialog savefile = new SaveFileDialog();
             savefile.Filter = "pdf file (*.pdf) |*.pdf| All files (*.*)|*.*";
@@ -1530,7 +1527,7 @@ namespace GardeLia
             int forend = 1050;
             float yline = 40;
             float x = 20;
-            int kdline;
+            int lineCount;
 
            if (g.MeasureString(Company, FontLowerHalf).Width > 200)
             {
@@ -1582,8 +1579,8 @@ namespace GardeLia
             yline = yline + 20;
 
 
-            kdline = lsvInvoiceItems.Items.Count;
-            for (int i = lineStart; i < kdline; i++)
+            lineCount = lsvInvoiceItems.Items.Count;
+            for (int i = lineStart; i < lineCount; i++)
             {
                 if (HasMorePages == false)
                 {
@@ -1596,7 +1593,7 @@ namespace GardeLia
                     g.DrawString(lsvInvoiceItems.Items[i].SubItems[6].Text, FontCompanyInfo, Brushes.Black, x + 700, yline);
 
                     yline = yline + 15;
-                    if ((i == (kdline - 1) & !(HasMorePages)))
+                    if ((i == (lineCount - 1) & !(HasMorePages)))
                     {
 
                         yline = 1090;
@@ -1629,13 +1626,13 @@ namespace GardeLia
 
             int width = printDocument2.DefaultPageSettings.PaperSize.Width;
             int height = printDocument2.DefaultPageSettings.PaperSize.Height;
-            bool quit = true;
+            bool morePages = true;
             int pageno = 0;
             lineStart = 0;
 
             List<Bitmap> bitmaps = new List<Bitmap>();
 
-            while (quit)
+            while (morePages)
             {
                 // 建立一個 bitmap 代表印紙頁面
                 using (var bmp = new Bitmap(width, height))
@@ -1645,7 +1642,7 @@ namespace GardeLia
                         // 背景白色
                         pageno++;
                         g.Clear(Color.White);
-                        quit = DrawDailyReport(g, new Rectangle(0, 0, width, height), pageno);
+                        morePages = DrawDailyReport(g, new Rectangle(0, 0, width, height), pageno);
                         bitmaps.Add((Bitmap)bmp.Clone());
                     }
                 }

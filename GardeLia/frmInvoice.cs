@@ -48,8 +48,8 @@ namespace GardeLia
         internal System.Windows.Forms.RichTextBox rtbClientDetails;
         internal System.Windows.Forms.Label lblClientDetails;
         internal System.Windows.Forms.Label lblVATAmount;
-        internal System.Windows.Forms.Label lblRoundOff;
-        internal System.Windows.Forms.TextBox txtRoundOff;
+        internal System.Windows.Forms.Label lblTotalDiscount;
+        internal System.Windows.Forms.TextBox txtTotalDiscount;
         internal System.Windows.Forms.TextBox txtTotalAmount;
         internal System.Windows.Forms.TextBox txtTotalAmountExcl;
         internal System.Windows.Forms.TextBox txtVATAmount;
@@ -138,8 +138,8 @@ namespace GardeLia
             this.rtbClientDetails = new System.Windows.Forms.RichTextBox();
             this.lblClientDetails = new System.Windows.Forms.Label();
             this.lblVATAmount = new System.Windows.Forms.Label();
-            this.lblRoundOff = new System.Windows.Forms.Label();
-            this.txtRoundOff = new System.Windows.Forms.TextBox();
+            this.lblTotalDiscount = new System.Windows.Forms.Label();
+            this.txtTotalDiscount = new System.Windows.Forms.TextBox();
             this.txtTotalAmount = new System.Windows.Forms.TextBox();
             this.txtTotalAmountExcl = new System.Windows.Forms.TextBox();
             this.txtVATAmount = new System.Windows.Forms.TextBox();
@@ -472,26 +472,26 @@ namespace GardeLia
             this.lblVATAmount.Text = "VAT Amount";
             this.lblVATAmount.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             // 
-            // lblRoundOff
+            // lblTotalDiscount
             // 
-            this.lblRoundOff.Location = new System.Drawing.Point(616, 621);
-            this.lblRoundOff.Name = "lblRoundOff";
-            this.lblRoundOff.Size = new System.Drawing.Size(80, 24);
-            this.lblRoundOff.TabIndex = 101;
-            this.lblRoundOff.Text = "Discount";
-            this.lblRoundOff.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
+            this.lblTotalDiscount.Location = new System.Drawing.Point(616, 621);
+            this.lblTotalDiscount.Name = "lblTotalDiscount";
+            this.lblTotalDiscount.Size = new System.Drawing.Size(80, 24);
+            this.lblTotalDiscount.TabIndex = 101;
+            this.lblTotalDiscount.Text = "Discount";
+            this.lblTotalDiscount.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
             // 
-            // txtRoundOff
+            // txtTotalDiscount
             // 
-            this.txtRoundOff.BackColor = System.Drawing.Color.FromArgb(((byte)(255)), ((byte)(255)), ((byte)(192)));
-            this.txtRoundOff.Location = new System.Drawing.Point(744, 621);
-            this.txtRoundOff.Name = "txtRoundOff";
-            this.txtRoundOff.ReadOnly = true;
-            this.txtRoundOff.Size = new System.Drawing.Size(128, 26);
-            this.txtRoundOff.TabIndex = 100;
-            this.txtRoundOff.TabStop = false;
-            this.txtRoundOff.Text = "0.00";
-            this.txtRoundOff.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+            this.txtTotalDiscount.BackColor = System.Drawing.Color.FromArgb(((byte)(255)), ((byte)(255)), ((byte)(192)));
+            this.txtTotalDiscount.Location = new System.Drawing.Point(744, 621);
+            this.txtTotalDiscount.Name = "txtTotalDiscount";
+            this.txtTotalDiscount.ReadOnly = true;
+            this.txtTotalDiscount.Size = new System.Drawing.Size(128, 26);
+            this.txtTotalDiscount.TabIndex = 100;
+            this.txtTotalDiscount.TabStop = false;
+            this.txtTotalDiscount.Text = "0.00";
+            this.txtTotalDiscount.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // txtTotalAmount
             // 
@@ -679,8 +679,8 @@ namespace GardeLia
             this.Controls.Add(this.rdoPrint);
             this.Controls.Add(this.rdoPrintTill);
             this.Controls.Add(this.lblVATAmount);
-            this.Controls.Add(this.lblRoundOff);
-            this.Controls.Add(this.txtRoundOff);
+            this.Controls.Add(this.lblTotalDiscount);
+            this.Controls.Add(this.txtTotalDiscount);
             this.Controls.Add(this.txtTotalAmount);
             this.Controls.Add(this.txtTotalAmountExcl);
             this.Controls.Add(this.txtVATAmount);
@@ -924,12 +924,12 @@ private void btnBarCode_Click(object sender, EventArgs e)
         public void Cal()
         {
             txtTotalAmount.Text = "0.00";
-            txtRoundOff.Text = "0.00";
+            txtTotalDiscount.Text = "0.00";
 
             for (int i = 0; i < lsvInvoiceItems.Items.Count; i++)
             {
                 txtTotalAmount.Text = (double.Parse(txtTotalAmount.Text) + double.Parse(lsvInvoiceItems.Items[i].SubItems[6].Text)).ToString("F2");
-                txtRoundOff.Text = (double.Parse(txtRoundOff.Text) + double.Parse(lsvInvoiceItems.Items[i].SubItems[5].Text)).ToString("F2");
+                txtTotalDiscount.Text = (double.Parse(txtTotalDiscount.Text) + double.Parse(lsvInvoiceItems.Items[i].SubItems[5].Text)).ToString("F2");
 
                 lsvInvoiceItems.Items[i].Text = (i + 1).ToString();
 
@@ -979,7 +979,7 @@ private void btnBarCode_Click(object sender, EventArgs e)
                         CustIfo = rtbClientDetails.Text,
                         Total = float.Parse(txtTotalAmount.Text),
                         TotalExVAT = float.Parse(txtTotalAmount.Text) - float.Parse(txtVATAmount.Text),
-                        TotalDiscount = float.Parse(txtRoundOff.Text),
+                        TotalDiscount = float.Parse(txtTotalDiscount.Text),
                         SellerInfo = rtbsellerinfo.Text,
                         InvoiceItems = new System.Data.Linq.EntitySet<InvoiceItem>(),
                     };
@@ -1024,28 +1024,28 @@ private void btnBarCode_Click(object sender, EventArgs e)
             string result;
             if(float.Parse(txtTotalAmount.Text) >= 0)
             {
-                var pref = from s in dc.Invoices
+                var invoices = from s in dc.Invoices
                            where SqlMethods.Like(s.InoviceNo, "INV%")
                            orderby s.InoviceNo descending
                            select s;
                 result = "INV0001";
-                if (pref.Count() > 0)
+                if (invoices.Count() > 0)
                 {
-                    int i = pref.ToList().Max(s => int.Parse(s.InoviceNo.Remove(0, 3)));
+                    int i = invoices.ToList().Max(s => int.Parse(s.InoviceNo.Remove(0, 3)));
                     i++;
                     result = "INV" + i.ToString("D4");
                 }
             }
             else
             {
-                var pref = from s in dc.Invoices
+                var invoices = from s in dc.Invoices
                            where SqlMethods.Like(s.InoviceNo, "CRV%")
                            orderby s.InoviceNo descending
                            select s;
                 result = "CRV0001";
-                if (pref.Count() > 0)
+                if (invoices.Count() > 0)
                 {
-                    int i = pref.ToList().Max(s => int.Parse(s.InoviceNo.Remove(0, 3)));
+                    int i = invoices.ToList().Max(s => int.Parse(s.InoviceNo.Remove(0, 3)));
                     i++;
                     result = "CRV" + i.ToString("D4");
                 }
@@ -1068,31 +1068,31 @@ private void btnBarCode_Click(object sender, EventArgs e)
             int count;              //項目數量
             int linesPerPage = 0;   //產品項目數,一次顯示產品項目數
             int totalqty;           //總產品數
-            float x_textWidth;      //字尺寸
-            float y_textWidth;      //字尺寸
+            float clientHeight;     //客戶資料高度
+            float textX;            //字的 x 位置
 
             Font drawFont = new Font("Arial", 15);
             Font drawFont_header = new Font("Arial", 22, FontStyle.Bold);
             Font drawFont_cnheader = new Font("Arial", 18, FontStyle.Bold);
             Font w10font = new Font("Microsoft Sans Serif", 12);
-            Font fnt = new Font("Times New Roman", (float)6, GraphicsUnit.Point);
+            Font fnt = new Font("Times New Roman", 6, GraphicsUnit.Point);
             Font titlfont = new Font("Arial", 1);
             Font myFont = new Font("Courier New", 54);
-            Rectangle Rectx = new Rectangle(x + 30, (int)y, 80, 80);
-            Rectangle Rectx2 = new Rectangle(10, (int)40, 30, 30);
+            Rectangle Rectx = new Rectangle(x + 30, y, 80, 80);
+            Rectangle Rectx2 = new Rectangle(10, 40, 30, 30);
             yPos = 40;
-            int pagecount = 985;
+            int pageBottom = 985;
 
             //Print HeadLine上
-            y_textWidth = e.Graphics.MeasureString(Company, w10font).Width;//measure compay字符長度
-            if (y_textWidth > 200)
+            textX = e.Graphics.MeasureString(Company, w10font).Width;//measure compay字符長度
+            if (textX > 200)
             {
                 string[] companyname = Company.Split(' ');
                 string line = "";
                 for (int k = 0; k < companyname.Length; k++)
                 {
-                    y_textWidth = e.Graphics.MeasureString(line + " " + companyname[k], w10font).Width;//measure compay字符長度
-                    if (y_textWidth < 200)
+                    textX = e.Graphics.MeasureString(line + " " + companyname[k], w10font).Width;//measure compay字符長度
+                    if (textX < 200)
                     {
                         if (line == "")
                         {
@@ -1125,7 +1125,7 @@ private void btnBarCode_Click(object sender, EventArgs e)
             e.Graphics.DrawString("Date: " + dtpDate.Value.ToString("yyyy/MM/dd"), w10font, System.Drawing.Brushes.Black, e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(("Date: " + dtpDate.Value.ToString("yyyy/MM/dd")).ToString(), w10font).Width, yPos + 50);
             e.Graphics.DrawString(rtbsellerinfo.Text, w10font, System.Drawing.Brushes.Black, e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(rtbsellerinfo.Text, w10font).Width, yPos + 70);
             e.Graphics.DrawString(rtbClientDetails.Text, w10font, System.Drawing.Brushes.Black, leftMargin, yPos + 70);
-            x_textWidth = e.Graphics.MeasureString(rtbClientDetails.Text, w10font).Height;
+            clientHeight = e.Graphics.MeasureString(rtbClientDetails.Text, w10font).Height;
 
             if (float.Parse(txtTotalAmount.Text) < 0)
             {
@@ -1137,9 +1137,9 @@ private void btnBarCode_Click(object sender, EventArgs e)
             }
 
             e.Graphics.DrawString(printHead, drawFont, System.Drawing.Brushes.Black, 360, yPos + 110);
-            if ((x_textWidth + yPos + 70) > (yPos + 150))
+            if ((clientHeight + yPos + 70) > (yPos + 150))
             {
-                yPos = x_textWidth + yPos + 90;
+                yPos = clientHeight + yPos + 90;
             }
             else
             {
@@ -1153,16 +1153,16 @@ private void btnBarCode_Click(object sender, EventArgs e)
             e.Graphics.DrawString("Price", w10font, System.Drawing.Brushes.Black, 620, yPos);
             e.Graphics.DrawString("Total", w10font, System.Drawing.Brushes.Black, 700, yPos);
             //Print Header line
-            Pen penGreen = new Pen(Color.Black, 1);
-            e.Graphics.DrawLine(penGreen, leftMargin, yPos - 5, rightborder, yPos - 5);//x1,y1,x2,y1
-            e.Graphics.DrawLine(penGreen, leftMargin, yPos + 20, rightborder, yPos + 20);//x1,y2,x2,y2
-            e.Graphics.DrawLine(penGreen, leftMargin, yPos - 5, leftMargin, yPos + 20);//x1,y1,x1,y2
-            e.Graphics.DrawLine(penGreen, rightborder, yPos - 5, rightborder, yPos + 20);//x2y1,x2y2
-            e.Graphics.DrawLine(penGreen, 50, yPos - 5, 50, yPos + 20);
-            e.Graphics.DrawLine(penGreen, 150, yPos - 5, 150, yPos + 20);
-            e.Graphics.DrawLine(penGreen, 550, yPos - 5, 550, yPos + 20);
-            e.Graphics.DrawLine(penGreen, 600, yPos - 5, 600, yPos + 20);
-            e.Graphics.DrawLine(penGreen, 680, yPos - 5, 680, yPos + 20);
+            Pen blackPen = new Pen(Color.Black, 1);
+            e.Graphics.DrawLine(blackPen, leftMargin, yPos - 5, rightborder, yPos - 5);//x1,y1,x2,y1
+            e.Graphics.DrawLine(blackPen, leftMargin, yPos + 20, rightborder, yPos + 20);//x1,y2,x2,y2
+            e.Graphics.DrawLine(blackPen, leftMargin, yPos - 5, leftMargin, yPos + 20);//x1,y1,x1,y2
+            e.Graphics.DrawLine(blackPen, rightborder, yPos - 5, rightborder, yPos + 20);//x2y1,x2y2
+            e.Graphics.DrawLine(blackPen, 50, yPos - 5, 50, yPos + 20);
+            e.Graphics.DrawLine(blackPen, 150, yPos - 5, 150, yPos + 20);
+            e.Graphics.DrawLine(blackPen, 550, yPos - 5, 550, yPos + 20);
+            e.Graphics.DrawLine(blackPen, 600, yPos - 5, 600, yPos + 20);
+            e.Graphics.DrawLine(blackPen, 680, yPos - 5, 680, yPos + 20);
 
             //Print Body
             yPos += 25;
@@ -1176,18 +1176,18 @@ private void btnBarCode_Click(object sender, EventArgs e)
             {
                 if (e.HasMorePages == false) 
                 {
-                    float y_textWidthOld = yPos;
+                    float rowTop = yPos;
 
                     //判斷Description是否分行
-                    y_textWidth = e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[2].Text.ToString(), w10font).Width;
-                    if (y_textWidth > 100)
+                    textX = e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[2].Text.ToString(), w10font).Width;
+                    if (textX > 100)
                     {
                         string[] description = lsvInvoiceItems.Items[Counter].SubItems[2].Text.Split(' ');
                         string line = "";
                         for (int k = 0; k < description.Length; k++)
                         {
-                            y_textWidth = e.Graphics.MeasureString(line + " " + description[k], w10font).Width;
-                            if (y_textWidth < qtyX)
+                            textX = e.Graphics.MeasureString(line + " " + description[k], w10font).Width;
+                            if (textX < qtyX)
                             {
                                 if (line == "")
                                 {
@@ -1215,17 +1215,17 @@ private void btnBarCode_Click(object sender, EventArgs e)
                         e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[2].Text, w10font, System.Drawing.Brushes.Black, 160, yPos);
                     }
                     //項數
-                    y_textWidth = e.PageBounds.Width - 735 - rightMargin - e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[0].Text.ToString(), w10font).Width;
-                    e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[0].Text, w10font, System.Drawing.Brushes.Black, y_textWidth, (yPos + y_textWidthOld) / 2);
+                    textX = e.PageBounds.Width - 735 - rightMargin - e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[0].Text.ToString(), w10font).Width;
+                    e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[0].Text, w10font, System.Drawing.Brushes.Black, textX, (yPos + rowTop) / 2);
                     //顯示瓶數
-                    y_textWidth = e.PageBounds.Width - rightMargin - 190 - e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[4].Text.ToString(), w10font).Width;
-                    e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[4].Text, w10font, System.Drawing.Brushes.Black, y_textWidth, (yPos + y_textWidthOld) / 2);
+                    textX = e.PageBounds.Width - rightMargin - 190 - e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[4].Text.ToString(), w10font).Width;
+                    e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[4].Text, w10font, System.Drawing.Brushes.Black, textX, (yPos + rowTop) / 2);
                     //顯示單價
-                    y_textWidth = e.PageBounds.Width - rightMargin - 100 - e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[3].Text.ToString(), w10font).Width;
-                    e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[3].Text, w10font, System.Drawing.Brushes.Black, y_textWidth, (yPos + y_textWidthOld) / 2);
+                    textX = e.PageBounds.Width - rightMargin - 100 - e.Graphics.MeasureString(lsvInvoiceItems.Items[Counter].SubItems[3].Text.ToString(), w10font).Width;
+                    e.Graphics.DrawString(lsvInvoiceItems.Items[Counter].SubItems[3].Text, w10font, System.Drawing.Brushes.Black, textX, (yPos + rowTop) / 2);
                     //顯示小計
-                    y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(double.Parse(lsvInvoiceItems.Items[Counter].SubItems[6].Text).ToString("F2"), w10font).Width;
-                    e.Graphics.DrawString(double.Parse(lsvInvoiceItems.Items[Counter].SubItems[6].Text).ToString("F2"), w10font, System.Drawing.Brushes.Black, y_textWidth, (yPos + y_textWidthOld) / 2);
+                    textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(double.Parse(lsvInvoiceItems.Items[Counter].SubItems[6].Text).ToString("F2"), w10font).Width;
+                    e.Graphics.DrawString(double.Parse(lsvInvoiceItems.Items[Counter].SubItems[6].Text).ToString("F2"), w10font, System.Drawing.Brushes.Black, textX, (yPos + rowTop) / 2);
 
                     //產品編號+
                     string codeText = lsvInvoiceItems.Items[Counter].SubItems[1].Text;//令codeText=product code
@@ -1238,17 +1238,17 @@ private void btnBarCode_Click(object sender, EventArgs e)
                             codeText = codeText.Substring(0, stringlength - 1) + "..";
                         }
                     }
-                    e.Graphics.DrawString(codeText, w10font, System.Drawing.Brushes.Black, 55, (yPos + y_textWidthOld) / 2);
+                    e.Graphics.DrawString(codeText, w10font, System.Drawing.Brushes.Black, 55, (yPos + rowTop) / 2);
 
-                    e.Graphics.DrawLine(penGreen, leftMargin, y_textWidthOld - 5, rightborder, y_textWidthOld - 5);//x1,y1,x2,y1
-                    e.Graphics.DrawLine(penGreen, leftMargin, yPos + 20, rightborder, yPos + 20);//x1,y2,x2,y2
-                    e.Graphics.DrawLine(penGreen, leftMargin, y_textWidthOld - 5, leftMargin, yPos + 20);//x1,y1,x1,y2
-                    e.Graphics.DrawLine(penGreen, rightborder, y_textWidthOld - 5, rightborder, yPos + 20);//x2y1,x2y2
-                    e.Graphics.DrawLine(penGreen, 50, y_textWidthOld - 5, 50, yPos + 20);
-                    e.Graphics.DrawLine(penGreen, 150, y_textWidthOld - 5, 150, yPos + 20);
-                    e.Graphics.DrawLine(penGreen, 550, y_textWidthOld - 5, 550, yPos + 20);
-                    e.Graphics.DrawLine(penGreen, 600, y_textWidthOld - 5, 600, yPos + 20);
-                    e.Graphics.DrawLine(penGreen, 680, y_textWidthOld - 5, 680, yPos + 20);
+                    e.Graphics.DrawLine(blackPen, leftMargin, rowTop - 5, rightborder, rowTop - 5);//x1,y1,x2,y1
+                    e.Graphics.DrawLine(blackPen, leftMargin, yPos + 20, rightborder, yPos + 20);//x1,y2,x2,y2
+                    e.Graphics.DrawLine(blackPen, leftMargin, rowTop - 5, leftMargin, yPos + 20);//x1,y1,x1,y2
+                    e.Graphics.DrawLine(blackPen, rightborder, rowTop - 5, rightborder, yPos + 20);//x2y1,x2y2
+                    e.Graphics.DrawLine(blackPen, 50, rowTop - 5, 50, yPos + 20);
+                    e.Graphics.DrawLine(blackPen, 150, rowTop - 5, 150, yPos + 20);
+                    e.Graphics.DrawLine(blackPen, 550, rowTop - 5, 550, yPos + 20);
+                    e.Graphics.DrawLine(blackPen, 600, rowTop - 5, 600, yPos + 20);
+                    e.Graphics.DrawLine(blackPen, 680, rowTop - 5, 680, yPos + 20);
 
                     yPos += 25;
                     totalqty += int.Parse(lsvInvoiceItems.Items[Counter].SubItems[4].Text);
@@ -1258,39 +1258,39 @@ private void btnBarCode_Click(object sender, EventArgs e)
                         yPos = 1010;
                         //顯示總數量
                         e.Graphics.DrawString("Total Item: " + totalqty.ToString(), w10font, System.Drawing.Brushes.Black, 400, yPos);
-                        y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(txtTotalAmountExcl.Text.ToString(), w10font).Width;
+                        textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(txtTotalAmountExcl.Text.ToString(), w10font).Width;
                         e.Graphics.DrawString("Amount", w10font, System.Drawing.Brushes.Black, 620, yPos);
-                        e.Graphics.DrawString(txtTotalAmountExcl.Text, w10font, System.Drawing.Brushes.Black, y_textWidth, yPos);
+                        e.Graphics.DrawString(txtTotalAmountExcl.Text, w10font, System.Drawing.Brushes.Black, textX, yPos);
                         yPos += 20;
-                        float y_textWidthOffer = float.Parse(txtTotalAmount.Text) - float.Parse(txtTotalAmountExcl.Text);
-                        y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(txtTotalAmountExcl.Text.ToString(), w10font).Width;
-                        y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(y_textWidthOffer.ToString("F2"), w10font).Width;
+                        float vatAmount = float.Parse(txtTotalAmount.Text) - float.Parse(txtTotalAmountExcl.Text);
+                        textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(txtTotalAmountExcl.Text.ToString(), w10font).Width;
+                        textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(vatAmount.ToString("F2"), w10font).Width;
                         e.Graphics.DrawString("VAT", w10font, System.Drawing.Brushes.Black, 620, yPos);
-                        e.Graphics.DrawString(y_textWidthOffer.ToString("F2"), w10font, System.Drawing.Brushes.Black, y_textWidth, yPos);
+                        e.Graphics.DrawString(vatAmount.ToString("F2"), w10font, System.Drawing.Brushes.Black, textX, yPos);
                         yPos += 20;
                         //顯示總金額
-                        y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(txtTotalAmount.Text.ToString(), w10font).Width;
+                        textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(txtTotalAmount.Text.ToString(), w10font).Width;
                         e.Graphics.DrawString("Total: R", w10font, System.Drawing.Brushes.Black, 620, yPos);
-                        e.Graphics.DrawString("Total Discount: R" + txtRoundOff.Text, w10font, System.Drawing.Brushes.Black, 400, yPos);
-                        e.Graphics.DrawString(txtTotalAmount.Text, w10font, System.Drawing.Brushes.Black, y_textWidth, yPos);
+                        e.Graphics.DrawString("Total Discount: R" + txtTotalDiscount.Text, w10font, System.Drawing.Brushes.Black, 400, yPos);
+                        e.Graphics.DrawString(txtTotalAmount.Text, w10font, System.Drawing.Brushes.Black, textX, yPos);
 
                         e.Graphics.DrawString("Signature:", drawFont, System.Drawing.Brushes.Black, leftMargin, yPos + 25);
-                        e.Graphics.DrawLine(penGreen, 120, yPos + 45, 300, yPos + 45);
+                        e.Graphics.DrawLine(blackPen, 120, yPos + 45, 300, yPos + 45);
 
-                        y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font).Width;
-                        e.Graphics.DrawString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font, System.Drawing.Brushes.Black, y_textWidth, yPos + 30);
+                        textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font).Width;
+                        e.Graphics.DrawString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font, System.Drawing.Brushes.Black, textX, yPos + 30);
                         e.Graphics.DrawString("pg " + pagenum.ToString(), w10font, System.Drawing.Brushes.Black, 450, yPos + 30);
                         linenum = 0;
                         pagenum = 0;
                     }
-                    else if (yPos >= pagecount)
+                    else if (yPos >= pageBottom)
                     {
                         yPos = 1050;
                         e.Graphics.DrawString("Signature:", drawFont, System.Drawing.Brushes.Black, leftMargin, yPos + 25);
-                        e.Graphics.DrawLine(penGreen, 120, yPos + 45, 300, yPos + 45);
+                        e.Graphics.DrawLine(blackPen, 120, yPos + 45, 300, yPos + 45);
 
-                        y_textWidth = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font).Width;
-                        e.Graphics.DrawString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font, System.Drawing.Brushes.Black, y_textWidth, yPos + 30);
+                        textX = e.PageBounds.Width - rightMargin - e.Graphics.MeasureString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font).Width;
+                        e.Graphics.DrawString(DateTime.Now.ToString("yyyyMMddHHmmss"), w10font, System.Drawing.Brushes.Black, textX, yPos + 30);
                         e.Graphics.DrawString("pg " + pagenum.ToString(), w10font, System.Drawing.Brushes.Black, 450, yPos + 30);
                         e.HasMorePages = true;
                         linenum = Counter + 1;
@@ -1385,7 +1385,6 @@ private void btnBarCode_Click(object sender, EventArgs e)
                 prdInvoice.ShowNetwork = true;
                 if (prdInvoice.ShowDialog() == DialogResult.OK)
                 {
-                    prdInvoice.PrinterSettings.PrintRange = prdInvoice.PrinterSettings.PrintRange;
                     prdInvoice.Document.PrintController = new PagePrintController();
                     prdInvoice.Document.Print();
                 }

@@ -82,13 +82,13 @@ namespace GardeLia
 
 		private Button btnDel;
 
-		private Button btmChange;
+		private Button btnChange;
 
 		private Button btnDate;
 
-		private Button btnRe1;
+		private Button btnRearrangeByDate;
 
-		private Button btnRe2;
+		private Button btnCheckByInvoiceNo;
 
 		private PrintPreviewDialog printPreviewDialog1;
 
@@ -180,10 +180,10 @@ namespace GardeLia
 			ColumnHeader9 = new System.Windows.Forms.ColumnHeader();
 			ColumnHeader6 = new System.Windows.Forms.ColumnHeader();
 			btnDel = new System.Windows.Forms.Button();
-			btmChange = new System.Windows.Forms.Button();
+			btnChange = new System.Windows.Forms.Button();
 			btnDate = new System.Windows.Forms.Button();
-			btnRe1 = new System.Windows.Forms.Button();
-			btnRe2 = new System.Windows.Forms.Button();
+			btnRearrangeByDate = new System.Windows.Forms.Button();
+			btnCheckByInvoiceNo = new System.Windows.Forms.Button();
 			printPreviewDialog1 = new System.Windows.Forms.PrintPreviewDialog();
 			printDocument1 = new System.Drawing.Printing.PrintDocument();
 			printDialog1 = new System.Windows.Forms.PrintDialog();
@@ -467,15 +467,15 @@ namespace GardeLia
 			btnDel.UseVisualStyleBackColor = true;
 			btnDel.Click += new System.EventHandler(btnDel_Click);
 			//
-			// btmChange
+			// btnChange
 			//
-			btmChange.Location = new System.Drawing.Point(692, 574);
-			btmChange.Name = "btmChange";
-			btmChange.Size = new System.Drawing.Size(103, 37);
-			btmChange.TabIndex = 68;
-			btmChange.Text = "Change";
-			btmChange.UseVisualStyleBackColor = true;
-			btmChange.Click += new System.EventHandler(btmChange_Click);
+			btnChange.Location = new System.Drawing.Point(692, 574);
+			btnChange.Name = "btnChange";
+			btnChange.Size = new System.Drawing.Size(103, 37);
+			btnChange.TabIndex = 68;
+			btnChange.Text = "Change";
+			btnChange.UseVisualStyleBackColor = true;
+			btnChange.Click += new System.EventHandler(btnChange_Click);
 			//
 			// btnDate
 			//
@@ -487,25 +487,25 @@ namespace GardeLia
 			btnDate.UseVisualStyleBackColor = true;
 			btnDate.Click += new System.EventHandler(btnDate_Click);
 			//
-			// btnRe1
+			// btnRearrangeByDate
 			//
-			btnRe1.Location = new System.Drawing.Point(269, 129);
-			btnRe1.Name = "btnRe1";
-			btnRe1.Size = new System.Drawing.Size(167, 27);
-			btnRe1.TabIndex = 70;
-			btnRe1.Text = "Re-arange by Date  ";
-			btnRe1.UseVisualStyleBackColor = true;
-			btnRe1.Click += new System.EventHandler(btnRe1_Click);
+			btnRearrangeByDate.Location = new System.Drawing.Point(269, 129);
+			btnRearrangeByDate.Name = "btnRearrangeByDate";
+			btnRearrangeByDate.Size = new System.Drawing.Size(167, 27);
+			btnRearrangeByDate.TabIndex = 70;
+			btnRearrangeByDate.Text = "Re-arange by Date  ";
+			btnRearrangeByDate.UseVisualStyleBackColor = true;
+			btnRearrangeByDate.Click += new System.EventHandler(btnRearrangeByDate_Click);
 			//
-			// btnRe2
+			// btnCheckByInvoiceNo
 			//
-			btnRe2.Location = new System.Drawing.Point(493, 129);
-			btnRe2.Name = "btnRe2";
-			btnRe2.Size = new System.Drawing.Size(216, 27);
-			btnRe2.TabIndex = 71;
-			btnRe2.Text = "Check by InvoiceNo  ";
-			btnRe2.UseVisualStyleBackColor = true;
-			btnRe2.Click += new System.EventHandler(btnRe2_Click);
+			btnCheckByInvoiceNo.Location = new System.Drawing.Point(493, 129);
+			btnCheckByInvoiceNo.Name = "btnCheckByInvoiceNo";
+			btnCheckByInvoiceNo.Size = new System.Drawing.Size(216, 27);
+			btnCheckByInvoiceNo.TabIndex = 71;
+			btnCheckByInvoiceNo.Text = "Check by InvoiceNo  ";
+			btnCheckByInvoiceNo.UseVisualStyleBackColor = true;
+			btnCheckByInvoiceNo.Click += new System.EventHandler(btnCheckByInvoiceNo_Click);
 			//
 			// printPreviewDialog1
 			//
@@ -586,10 +586,10 @@ namespace GardeLia
 			Controls.Add(lblTotalM);
 			Controls.Add(lblVATM);
 			Controls.Add(lblNetm);
-			Controls.Add(btnRe2);
-			Controls.Add(btnRe1);
+			Controls.Add(btnCheckByInvoiceNo);
+			Controls.Add(btnRearrangeByDate);
 			Controls.Add(btnDate);
-			Controls.Add(btmChange);
+			Controls.Add(btnChange);
 			Controls.Add(btnDel);
 			Controls.Add(GroupBox1);
 			Controls.Add(rdoDate);
@@ -646,7 +646,7 @@ namespace GardeLia
                        select s;
                 if (Pref.Count() == 1)
                 {
-                    Company = Pref.First().CompanyName; ;
+                    Company = Pref.First().CompanyName;
                     VAT = Pref.First().VAT.Value / 100f;
                 }
 
@@ -695,13 +695,13 @@ namespace GardeLia
 						lsvItem.Items.Add(lvi);
 						if (iv.Total.Value >= 0f)
 						{
-							tot += (double)iv.Total.Value;
-							totext += (double)iv.TotalExVAT.Value;
+							tot += iv.Total.Value;
+							totext += iv.TotalExVAT.Value;
 						}
 						else
 						{
-							totalm += (double)iv.Total.Value;
-							totalextm += (double)iv.TotalExVAT.Value;
+							totalm += iv.Total.Value;
+							totalextm += iv.TotalExVAT.Value;
 						}
 					}
 					var Det = from k in db.CashierDetails
@@ -742,13 +742,13 @@ namespace GardeLia
 							lsvItem.Items.Add(lvi);
 							if (iv2.Total.Value >= 0f)
 							{
-								tot += (double)iv2.Total.Value;
-								totext += (double)iv2.TotalExVAT.Value;
+								tot += iv2.Total.Value;
+								totext += iv2.TotalExVAT.Value;
 							}
 							else
 							{
-								totalm += (double)iv2.Total.Value;
-								totalextm += (double)iv2.TotalExVAT.Value;
+								totalm += iv2.Total.Value;
+								totalextm += iv2.TotalExVAT.Value;
 							}
 						}
 					}
@@ -829,7 +829,7 @@ namespace GardeLia
 				if (modelHD.Count() == 1 && MessageBox.Show("Do you want to delete?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes)
 				{
 					db.Invoices.DeleteOnSubmit(modelHD.First());
-					db.InvoiceItems.DeleteAllOnSubmit((IEnumerable<InvoiceItem>)modelIV);
+					db.InvoiceItems.DeleteAllOnSubmit(modelIV);
 					db.SubmitChanges();
 					MessageBox.Show("Deleted", Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 					lsvItem.Items.Clear();
@@ -842,7 +842,7 @@ namespace GardeLia
 			}
 		}
 
-		private void btmChange_Click(object sender, EventArgs e)
+		private void btnChange_Click(object sender, EventArgs e)
 		{
             try
             {
@@ -853,8 +853,7 @@ namespace GardeLia
                                          select s).ToList();
                 if (modelHD.Count() == 1)
                 {
-                    string txt = "0";
-                    txt = "";
+                    string txt = "";
                     bool verify = default;
                     do
                     {
@@ -975,8 +974,7 @@ namespace GardeLia
 										 select s).ToList();
 				if (modelHD.Count() == 1)
 				{
-					string txt = "0";
-					txt = "";
+					string txt = "";
 					bool verify = default;
 					do
 					{
@@ -1027,22 +1025,21 @@ namespace GardeLia
 				printDialog1.ShowNetwork = true;
 				if (printDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
-					printDialog1.PrinterSettings.PrintRange = printDialog1.PrinterSettings.PrintRange;
 					printDialog1.Document.PrintController = new PagePrintController();
 					printDialog1.Document.Print();
 				}
 			}
 		}
 
-		private void btnRe1_Click(object sender, EventArgs e)
+		private void btnRearrangeByDate_Click(object sender, EventArgs e)
 		{
 			try
 			{
 				lsvItem.Items.Clear();
 				double tot = 0.0;
 				double totext = 0.0;
-				string veryInvoiceNo = "INV0000";
-				string veryCreditNo = "CRV0000";
+				string lastInvoiceNo = "INV0000";
+				string lastCreditNo = "CRV0000";
 				DateTime ts = dtpTo.Value;
 				DateTime DateTo = ts.Date;
 				ts = dtpFrom.Value;
@@ -1063,7 +1060,7 @@ namespace GardeLia
 								  where s.InvoiceDate.Value.Date < DateFrom.Date & SqlMethods.Like(s.InoviceNo, "INV%")
 								  orderby s.InvoiceDate descending
 								  select s).First();
-						veryInvoiceNo = iv.InoviceNo;
+						lastInvoiceNo = iv.InoviceNo;
 					}
 					catch
 					{
@@ -1074,7 +1071,7 @@ namespace GardeLia
                               where s.InvoiceDate.Value.Date < DateFrom.Date & SqlMethods.Like(s.InoviceNo, "CRV%")
                               orderby s.InvoiceDate descending
                               select s).First();
-                    veryCreditNo = cv.InoviceNo;
+                    lastCreditNo = cv.InoviceNo;
                 }
 					catch
 					{
@@ -1089,22 +1086,22 @@ namespace GardeLia
 						lvi.SubItems.Add(ts.ToString("yyyy/MM/dd"));
 						if (iv.Total >= 0f)
 						{
-							veryInvoiceNo = IncreaseInvoiceNo(veryInvoiceNo);
-							iv.InoviceNo = veryInvoiceNo;
-							lvi.SubItems.Add(veryInvoiceNo);
+							lastInvoiceNo = IncreaseInvoiceNo(lastInvoiceNo);
+							iv.InoviceNo = lastInvoiceNo;
+							lvi.SubItems.Add(lastInvoiceNo);
 						}
 						else
 						{
-							veryCreditNo = IncreaseInvoiceNo(veryCreditNo);
-							iv.InoviceNo = veryCreditNo;
-							lvi.SubItems.Add(veryCreditNo);
+							lastCreditNo = IncreaseInvoiceNo(lastCreditNo);
+							iv.InoviceNo = lastCreditNo;
+							lvi.SubItems.Add(lastCreditNo);
 						}
 						lvi.SubItems.Add(iv.TotalExVAT.Value.ToString("F2"));
 						lvi.SubItems.Add((iv.Total.Value - iv.TotalExVAT.Value).ToString("F2"));
 						lvi.SubItems.Add(iv.Total.Value.ToString("F2"));
 						lsvItem.Items.Add(lvi);
-						tot += (double)iv.Total.Value;
-						totext += (double)iv.TotalExVAT.Value;
+						tot += iv.Total.Value;
+						totext += iv.TotalExVAT.Value;
 					}
 				}
 				lblTotal.Text = tot.ToString("F2");
@@ -1123,7 +1120,7 @@ namespace GardeLia
 			}
 		}
 
-		private void btnRe2_Click(object sender, EventArgs e)
+		private void btnCheckByInvoiceNo_Click(object sender, EventArgs e)
 		{
 			try
 			{
@@ -1217,8 +1214,8 @@ namespace GardeLia
 		{
 			pagenum++;
 			e.HasMorePages = false;
-			int asd = 20;
-			int xupper = 40;
+			int x = 20;
+			int y = 40;
 			Font fontCompany = new Font("Arial", 16f, FontStyle.Bold);
 			Font fontDate = new Font("Arial", 8f, FontStyle.Italic);
 			Font fontHeading = new Font("Arial", 16f, FontStyle.Italic);
@@ -1230,7 +1227,7 @@ namespace GardeLia
 			Font fontsmall = new Font("Times New Roman", 6f, GraphicsUnit.Point);
 			Font fontHeader = new Font("Arial", 1f);
 			Font font54 = new Font("Courier New", 54f);
-			Rectangle rec = new Rectangle(asd + 30, xupper, 80, 80);
+			Rectangle rec = new Rectangle(x + 30, y, 80, 80);
 			Rectangle recPicture = new Rectangle(10, 40, 30, 30);
 			Pen blackPen = new Pen(Color.Black, 1f);
 			int number = 0;
@@ -1289,7 +1286,7 @@ namespace GardeLia
             Pen greyPen = new Pen(Color.FromArgb(80, Color.DimGray), LlineHeight);
             for (int ii = 1; ii < 62; ii += 2)
             {
-                e.Graphics.DrawLine(greyPen, 20f, y2 + (float)ii * LlineHeight, 780f, y2 + (float)ii * LlineHeight);
+                e.Graphics.DrawLine(greyPen, 20f, y2 + ii * LlineHeight, 780f, y2 + ii * LlineHeight);
             }
             y2 += LlineHeight / 2f;
             e.Graphics.DrawString("Taxable", fontLBlocation, Brushes.Black, 40f, y2);

@@ -58,9 +58,9 @@ namespace GardeLia
 			this.picPreview.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
 			this.picPreview.TabIndex = 127;
 			this.picPreview.TabStop = false;
-			this.picPreview.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseDown);
-			this.picPreview.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseMove);
-			this.picPreview.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pictureBox1_MouseUp);
+			this.picPreview.MouseDown += new System.Windows.Forms.MouseEventHandler(this.picPreview_MouseDown);
+			this.picPreview.MouseMove += new System.Windows.Forms.MouseEventHandler(this.picPreview_MouseMove);
+			this.picPreview.MouseUp += new System.Windows.Forms.MouseEventHandler(this.picPreview_MouseUp);
 			this.traPage.LargeChange = 1;
 			this.traPage.Location = new System.Drawing.Point(226, 549);
 			this.traPage.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);

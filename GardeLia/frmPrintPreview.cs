@@ -80,12 +80,12 @@ namespace GardeLia
             picPreview.Cursor = Cursors.Default;
         }
 
-        private void pictureBox1_MouseUp(object sender, MouseEventArgs e)
+        private void picPreview_MouseUp(object sender, MouseEventArgs e)
         {
             Dragging = false;
         }
 
-        private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
+        private void picPreview_MouseDown(object sender, MouseEventArgs e)
         {
             if (picPreview.Cursor == Cursors.Hand)
             {
@@ -98,7 +98,7 @@ namespace GardeLia
             }
         }
 
-        private void pictureBox1_MouseMove(object sender, MouseEventArgs e)
+        private void picPreview_MouseMove(object sender, MouseEventArgs e)
         {
             Control l = sender as Control;
             if (Dragging && l != null)
@@ -128,11 +128,11 @@ namespace GardeLia
         private void btnSave_Click(object sender, EventArgs e)
         {
             string FnameTemp = "";
-            SaveFileDialog dlgSaveCSV = new SaveFileDialog();
-            dlgSaveCSV.Filter = "png file (*.png) |*.png| All files (*.*)|*.*";
-            if (dlgSaveCSV.ShowDialog() == DialogResult.OK)
+            SaveFileDialog dlgSavePng = new SaveFileDialog();
+            dlgSavePng.Filter = "png file (*.png) |*.png| All files (*.*)|*.*";
+            if (dlgSavePng.ShowDialog() == DialogResult.OK)
             {
-                FnameTemp = Path.Combine(Path.GetDirectoryName(dlgSaveCSV.FileName), Path.GetFileNameWithoutExtension(dlgSaveCSV.FileName));
+                FnameTemp = Path.Combine(Path.GetDirectoryName(dlgSavePng.FileName), Path.GetFileNameWithoutExtension(dlgSavePng.FileName));
             }
 
             if(FnameTemp != "")
@@ -144,11 +144,11 @@ namespace GardeLia
         private void btnSaveAll_Click(object sender, EventArgs e)
         {
             string FnameTemp = "";
-            SaveFileDialog dlgSaveCSV = new SaveFileDialog();
-            dlgSaveCSV.Filter = "png file (*.png) |*.png| All files (*.*)|*.*";
-            if (dlgSaveCSV.ShowDialog() == DialogResult.OK)
+            SaveFileDialog dlgSavePng = new SaveFileDialog();
+            dlgSavePng.Filter = "png file (*.png) |*.png| All files (*.*)|*.*";
+            if (dlgSavePng.ShowDialog() == DialogResult.OK)
             {
-                FnameTemp = Path.Combine(Path.GetDirectoryName(dlgSaveCSV.FileName), Path.GetFileNameWithoutExtension(dlgSaveCSV.FileName));
+                FnameTemp = Path.Combine(Path.GetDirectoryName(dlgSavePng.FileName), Path.GetFileNameWithoutExtension(dlgSavePng.FileName));
             }
 
             if (FnameTemp != "")

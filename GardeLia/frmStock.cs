@@ -46,7 +46,7 @@ namespace GardeLia
 
         internal GroupBox grpSale;
 
-        internal Label lblMaximumDiscount;
+        internal Label lblBuyingPrice;
 
         internal TextBox txtBuyingPrice;
 
@@ -139,19 +139,19 @@ namespace GardeLia
                     }
                     else
                     {
-                        XML_Stock xML_Stock = xmlData_Stock.GetById(txtProductCode.Text);
-                        if (xML_Stock != null && xML_Stock.TransactionType != "DELETE")
+                        XML_Stock xmlStock = xmlData_Stock.GetById(txtProductCode.Text);
+                        if (xmlStock != null && xmlStock.TransactionType != "DELETE")
                         {
                             dialogResult = MessageBox.Show("Do you want to UPDATE this product?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                             if (dialogResult == DialogResult.Yes)
                             {
-                                xML_Stock.ProductCode = txtProductCode.Text;
-                                xML_Stock.Desp = txtDescription.Text;
-                                xML_Stock.BarCode = txtBarCode.Text;
-                                xML_Stock.SellingPrice = float.Parse(txtSellingPrice.Text);
-                                xML_Stock.BuyingPrice = float.Parse(txtBuyingPrice.Text);
-                                xML_Stock.QTY = int.Parse(txtTotalQty.Text);
-                                xmlData_Stock.Update(xML_Stock);
+                                xmlStock.ProductCode = txtProductCode.Text;
+                                xmlStock.Desp = txtDescription.Text;
+                                xmlStock.BarCode = txtBarCode.Text;
+                                xmlStock.SellingPrice = float.Parse(txtSellingPrice.Text);
+                                xmlStock.BuyingPrice = float.Parse(txtBuyingPrice.Text);
+                                xmlStock.QTY = int.Parse(txtTotalQty.Text);
+                                xmlData_Stock.Update(xmlStock);
                                 MessageBox.Show("Stock Updated", Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
                             }
                         }
@@ -160,7 +160,7 @@ namespace GardeLia
                             dialogResult = MessageBox.Show("Do you want to ADD this product?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                             if (dialogResult == DialogResult.Yes)
                             {
-                                XML_Stock xML_Stock2 = new XML_Stock
+                                XML_Stock newStock = new XML_Stock
                                 {
                                     ProductCode = txtProductCode.Text,
                                     Desp = txtDescription.Text,
@@ -169,7 +169,7 @@ namespace GardeLia
                                     BuyingPrice = float.Parse(txtBuyingPrice.Text),
                                     QTY = int.Parse(txtTotalQty.Text)
                                 };
-                                xmlData_Stock.Add(xML_Stock2);
+                                xmlData_Stock.Add(newStock);
                                 MessageBox.Show("Stock Added", Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
                             }
                         }
@@ -206,11 +206,11 @@ namespace GardeLia
                 }
                 else
                 {
-                    XML_Stock xML_Stock = xmlData_Stock.GetById(txtProductCode.Text);
-                    if (xML_Stock != null && xML_Stock.TransactionType != "DELETE")
+                    XML_Stock xmlStock = xmlData_Stock.GetById(txtProductCode.Text);
+                    if (xmlStock != null && xmlStock.TransactionType != "DELETE")
                     {
-                        DialogResult dialogResult2 = MessageBox.Show("Do you want to delete?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
-                        if (dialogResult2 == DialogResult.Yes)
+                        DialogResult dialogResult = MessageBox.Show("Do you want to delete?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+                        if (dialogResult == DialogResult.Yes)
                         {
                             xmlData_Stock.Delete(txtProductCode.Text);
                             MessageBox.Show("Deleted", Text, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
@@ -419,7 +419,7 @@ namespace GardeLia
             }
         }
 
-        private void txtQTY_Leave(object sender, EventArgs e)
+        private void txtTotalQty_Leave(object sender, EventArgs e)
         {
             try
             {
@@ -485,7 +485,7 @@ namespace GardeLia
             lblDescription = new Label();
             lblRemark = new Label();
             grpSale = new GroupBox();
-            lblMaximumDiscount = new Label();
+            lblBuyingPrice = new Label();
             txtBuyingPrice = new TextBox();
             lblSellingPrice = new Label();
             txtSellingPrice = new TextBox();
@@ -573,7 +573,7 @@ namespace GardeLia
             // 
             // grpSale
             // 
-            grpSale.Controls.Add(lblMaximumDiscount);
+            grpSale.Controls.Add(lblBuyingPrice);
             grpSale.Controls.Add(txtBuyingPrice);
             grpSale.Controls.Add(lblSellingPrice);
             grpSale.Controls.Add(txtSellingPrice);
@@ -589,14 +589,14 @@ namespace GardeLia
             grpSale.TabStop = false;
             grpSale.Text = "Sale";
             // 
-            // lblMaximumDiscount
+            // lblBuyingPrice
             // 
-            lblMaximumDiscount.Location = new System.Drawing.Point(24, 89);
-            lblMaximumDiscount.Margin = new Padding(4, 0, 4, 0);
-            lblMaximumDiscount.Name = "lblMaximumDiscount";
-            lblMaximumDiscount.Size = new System.Drawing.Size(120, 36);
-            lblMaximumDiscount.TabIndex = 17;
-            lblMaximumDiscount.Text = "Buying Price";
+            lblBuyingPrice.Location = new System.Drawing.Point(24, 89);
+            lblBuyingPrice.Margin = new Padding(4, 0, 4, 0);
+            lblBuyingPrice.Name = "lblBuyingPrice";
+            lblBuyingPrice.Size = new System.Drawing.Size(120, 36);
+            lblBuyingPrice.TabIndex = 17;
+            lblBuyingPrice.Text = "Buying Price";
             // 
             // txtBuyingPrice
             // 
@@ -641,7 +641,7 @@ namespace GardeLia
             txtTotalQty.TabIndex = 6;
             txtTotalQty.Text = "0";
             txtTotalQty.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            txtTotalQty.Leave += txtQTY_Leave;
+            txtTotalQty.Leave += txtTotalQty_Leave;
             // 
             // lblTotalQTY
             // 

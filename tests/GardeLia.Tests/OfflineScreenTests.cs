@@ -350,14 +350,14 @@ namespace GardeLia.Tests
                 Assert.Equal(new[] { 25f, 20f }, new XmlData_Cash(menu.filepath, "secret").GetAll().Select(c => c.Amount));
 
                 frmCashierTransaction transactions = Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction);
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 Assert.Equal(2, Ui.Field<ListView>(transactions, "lsvInvoiceItems").Items.Count);
                 Assert.Equal("45.00", Get(transactions, "txtTotalAmount"));
                 Assert.Equal("3", Get(transactions, "txtTotalQTY"));
                 Assert.Equal("5.87", Get(transactions, "txtTotalVAT"));
                 Ui.Field<DateTimePicker>(transactions, "dtpFrom").Value = DateTime.Now.AddDays(1);
                 Ui.Field<DateTimePicker>(transactions, "dtpTo").Value = DateTime.Now.AddDays(1);
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 Assert.Empty(Ui.Field<ListView>(transactions, "lsvInvoiceItems").Items);
             });
         }

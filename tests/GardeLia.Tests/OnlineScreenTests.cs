@@ -143,7 +143,7 @@ namespace GardeLia.Tests
                 });
                 db.SubmitChanges();
                 frmCashierTransaction transactions = Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction);
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 ListView lines = Ui.Field<ListView>(transactions, "lsvInvoiceItems");
                 Assert.Equal(2, lines.Items.Count);
                 Assert.Equal("20.00", Get(transactions, "txtTotalAmount"));
@@ -169,7 +169,7 @@ namespace GardeLia.Tests
                 Assert.Single(lines.Items);
 
                 Ui.Field<DateTimePicker>(transactions, "dtpFrom").Value = DateTime.Today.AddDays(-1);
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 lines.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "Completed").Selected = true;
                 Ui.Press("Yes");
                 Ui.Press("OK");
@@ -309,7 +309,7 @@ namespace GardeLia.Tests
                 Ui.Input("INV0009");
                 Ui.Press("Yes");
                 Ui.Press("OK");
-                Ui.Click(history, "btmChange");
+                Ui.Click(history, "btnChange");
                 Assert.True(new DataClassesPOS(menu.connString).Invoices.Any(i => i.InoviceNo == "INV0009"));
 
                 Set(history, "txtTo", "0009");
@@ -324,11 +324,11 @@ namespace GardeLia.Tests
 
                 Set(history, "txtFromHead", "CRV");
                 Set(history, "txtFrom", "0001");
-                Ui.Click(history, "btnRe2");
+                Ui.Click(history, "btnCheckByInvoiceNo");
                 Assert.Equal("0.00", Get(history, "lblTotal"));
                 Assert.Equal("-23.00", Get(history, "lblTotalM"));
                 Set(history, "txtFromHead", "INV");
-                Ui.Click(history, "btnRe2");
+                Ui.Click(history, "btnCheckByInvoiceNo");
                 Assert.Equal(new[] { "INV0001", "INV0003", "INV0009" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
                 Assert.Equal(System.Drawing.Color.Red, list.Items[2].ForeColor);
                 list.Items[2].Selected = true;
@@ -343,7 +343,7 @@ namespace GardeLia.Tests
 
                 Ui.Field<RadioButton>(history, "rdoDate").Checked = true;
                 Ui.Field<DateTimePicker>(history, "dtpFrom").Value = DateTime.Today.AddDays(-2);
-                Ui.Click(history, "btnRe1");
+                Ui.Click(history, "btnRearrangeByDate");
                 DataClassesPOS check = new DataClassesPOS(menu.connString);
                 Assert.Equal(new[] { "INV0001", "INV0002", "INV0003" }, check.Invoices.Where(i => i.Total >= 0).OrderBy(i => i.InvoiceDate).Select(i => i.InoviceNo));
                 Assert.Equal("345.00", Get(history, "lblTotal"));

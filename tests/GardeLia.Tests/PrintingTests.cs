@@ -155,7 +155,7 @@ namespace GardeLia.Tests
                 Assert.True(HasImage(invoicePdf));
 
                 frmCashierTransaction transactions = Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction);
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 string dailyPdf = Path.Combine(menu.filepath, "daily.pdf");
                 SaveAs(dailyPdf);
                 Ui.Click(transactions, "btnPDF");
@@ -174,7 +174,7 @@ namespace GardeLia.Tests
                 InvoiceDate = DateTime.Now, Discount = 0f, Total = 1f, TransactionType = "ADD"
             }).ToList());
             frmCashierTransaction transactions = Ui.Open<frmCashierTransaction>(menu.btnCashierTransaction);
-            Ui.Click(transactions, "btnGo2");
+            Ui.Click(transactions, "btnGo");
             Assert.Equal("80.00", Ui.Field<TextBox>(transactions, "txtTotalAmount").Text);
             return transactions;
         }
@@ -187,11 +187,11 @@ namespace GardeLia.Tests
                 frmCashierTransaction transactions = LongDailyList(out frmMain menu);
                 DateTimePicker to = Ui.Field<DateTimePicker>(transactions, "dtpTo");
                 to.Value = DateTime.Today.AddDays(-7);
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 SaveAs(Path.Combine(menu.filepath, "empty.pdf"));
                 Ui.Click(transactions, "btnPDF");
                 to.Value = DateTime.Today;
-                Ui.Click(transactions, "btnGo2");
+                Ui.Click(transactions, "btnGo");
                 string pdf = Path.Combine(menu.filepath, "daily.pdf");
                 SaveAs(pdf);
                 Ui.Click(transactions, "btnPDF");
