@@ -1657,7 +1657,7 @@ namespace GardeLia
                     i++;
                     frm.Preview.Add((Bitmap)bmp.Clone());
                 }
-                frm.picPreview.Image = (Bitmap)frm.Preview[0];
+                frm.picPreview.Image = frm.Preview[0];
                 frm.traPage.Maximum = i;
                 frm.ShowDialog();
             }
